@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class AreaTrigger : MonoBehaviour
+{
+	public Transform pivot;
+	
+	void Start()
+	{
+		this.collider.isTrigger = true;
+	}
+	
+	void OnTriggerEnter (Collider other)
+	{
+		if(other.gameObject == ElveVan.getBall())
+		{
+			Camera.main.SendMessage("BallAreaChange",this.gameObject);	
+		}
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CrazyLevel : MonoBehaviour {
+	GameObject playerBall;
+	GameObject[] walls;
+	Quaternion[] wallRotations;
+}

@@ -1,0 +1,111 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class GoalHitAllWalls : BaseGoal {
+	// Public variables
+
+	public List<GameObject> walls;
+	private List<GameObject> activeWalls = new List<GameObject>();
+
+	public int hitBonus = 2;
+
+	void OnEnable() {
+		activeWalls = walls;
+
+		foreach (GameObject go in activeWalls) {
+			if (go == null || !go.GetComponent<Wall>()) {
+				Debug.Log("No wall or go in in activeWalls");
+				continue;
+			}
+			Wall wall = go.GetComponent<Wall>();
+			wall.BallHitWall += new Wall.BallHitWallDelegate(WallHit);
+			wall.gameObject.renderer.enabled = false;
+			
+			//Instantiation of visualobject
+			if (wall.visualPref != null) {
+				wall.visualPref = (GameObject)Instantiate(wall.visualPref, wall.transform.position, Quaternion.identity);
+				wall.visualPref.transform.parent = wall.transform.parent.transform;//Move it to belong to Walls
+				wall.visualPref.transform.localScale = wall.visualObjectScale;	
+				
+				StarVisual visual = wall.visualPref.GetComponent<StarVisual>();
+				if (visual) {
+					visual.SetMode(wall.starMode);
+					visual.StarLitEffect = wall.wallHitEffect;
+				}
+			}
+		}
+
+		Ball ball = ElveVan.getBall().GetComponent<Ball>();
+		if (ball && activeWalls.Count > 0) {
+			if (activeWalls[0] != null && activeWalls[0].GetComponent<Wall>()) {
+				Wall wall = activeWalls[0].GetComponent<Wall>();
+				if (wall) {
+					ball.SetDefaultColor();
+				}
+			} else {
+				Debug.Log("Ball default color not set, missing go or wall");
+			}
+		}
+	}
+
+	void OnDisable() {
+		foreach (GameObject go in walls) {
+			if (go == null) { continue; }
+			Wall wall = go.GetComponent<Wall>();
+			wall.gameObject.renderer.enabled = true;
+		}
+		foreach (GameObject go in activeWalls) {
+			if (go) {
+				Wall wall = go.GetComponent<Wall>();
+				wall.BallHitWall -= new Wall.BallHitWallDelegate(WallHit);
+			}
+		}
+	}
+
+	private void WallHit(Wall wall, GameObject ball) {
+		bool ok = true;
+		if (ok == true) {
+			GameRules rules = ElveVan.GetGameRules();
+			if (rules) {
+				rules.GoalTargetHit(wall, hitBonus);
+			}
+			GameObject go = wall.visualPref;
+			if (go) {
+				StarVisual visual = go.GetComponent<StarVisual>();
+				if (visual.GetMode() != StarVisual.bounceAction.doNot) {
+					StarVisual.wallAction result = visual.RecieveHit();
+					switch (result) {
+					case StarVisual.wallAction.addWall:
+						activeWalls.Add(wall.gameObject);
+						break;
+					case StarVisual.wallAction.removeWall:
+						activeWalls.Remove(wall.gameObject);
+						break;
+					case StarVisual.wallAction.goalFailed:
+						GoalFail(this);
+						break;
+					}
+				} else {
+					visual.RecieveHit();
+					activeWalls.Remove(wall.gameObject);
+					if (wall) {
+						wall.BallHitWall -= new Wall.BallHitWallDelegate(WallHit);
+					}
+				}
+			}
+		}
+
+		if (activeWalls.Count == 0) {
+			GoalComplete(this);
+		} else {
+			Ball ballScript = ball.GetComponent<Ball>();
+			if (ball) {
+				ballScript.SetDefaultColor();
+			}
+		}
+	}
+
+	public override List<GameObject> GetTargets() {
+		return walls;
+	}
+}

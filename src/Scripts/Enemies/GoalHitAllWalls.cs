@@ -72,7 +72,7 @@ public class GoalHitAllWalls : BaseGoal {
 			GameObject go = wall.visualPref;
 			if (go) {
 				StarVisual visual = go.GetComponent<StarVisual>();
-				if (visual.GetMode() != StarVisual.bounceAction.doNot) {
+				if (visual.GetMode() != StarVisual.starMode.normal) {
 					StarVisual.wallAction result = visual.RecieveHit();
 					switch (result) {
 					case StarVisual.wallAction.addWall:

@@ -67,9 +67,7 @@ static class LevelScenes {
 		ballObj.tag = "Player";
 		ballObj.AddComponent<Rigidbody>();
 		ballObj.AddComponent<SphereCollider>();
-		TrailRenderer trail = ballObj.AddComponent<TrailRenderer>();
-		trail.time = 2;
-		trail.material = new Material("ball_trail");
+		ballObj.AddComponent<TrailRenderer>().material = new Material("ball_trail");
 		ballObj.AddComponent<Animation>();
 		Ball ball = ballObj.AddComponent<Ball>();
 		ball.hitEffect = Effect("HitEffect");
@@ -81,9 +79,7 @@ static class LevelScenes {
 		}
 		ballObj.AddComponent<DontGoThroughThings>();
 		GameObject particles = Make("Ball", ballObj, Vector3.zero);
-		ParticleEmitter emitter = particles.AddComponent<ParticleEmitter>();
-		emitter.minEnergy = 0.5f;
-		emitter.maxEnergy = 1;
+		particles.AddComponent<ParticleEmitter>();
 		particles.AddComponent<ParticleAnimator>().colorAnimation = new Color[] { Color.white, Color.yellow, Color.cyan, Color.gray, Color.black };
 		particles.AddComponent<TrailColorManager>();
 
@@ -177,7 +173,7 @@ static class LevelScenes {
 		GameObject cam = CutSceneCamera(new Vector3(0, 50, 0));
 		GalaxyCompleteHUD hud = cam.AddComponent<GalaxyCompleteHUD>();
 		hud.titleText = "Galaxy Complete";
-		hud.endText = galaxyName + " shines! Tap to go on";
+		hud.endText = "Tap to continue";
 		hud.socialGalaxyID = galaxyName;
 	}
 
@@ -229,7 +225,7 @@ static class LevelScenes {
 	static GameObject Effect(string name) {
 		GameObject go = Make(name, null, Vector3.zero);
 		go.AddComponent<ParticleEmitter>();
-		go.AddComponent<ParticleRenderer>().material = new Material(name);
+		go.AddComponent<ParticleRenderer>();
 		return Player.Asset(go);
 	}
 
@@ -239,9 +235,7 @@ static class LevelScenes {
 		if (emitter) {
 			go.AddComponent<ParticleEmitter>().emit = false;
 		}
-		ParticleRenderer particleRenderer = go.AddComponent<ParticleRenderer>();
-		particleRenderer.material = new Material(name);
-		particleRenderer.enabled = false;
+		go.AddComponent<ParticleRenderer>().enabled = false;
 	}
 
 	static GameObject CutSceneCamera(Vector3 position) {

@@ -43,7 +43,6 @@ static class MenuScene {
 		GameObject menuSong = new GameObject("MenuSong");
 		AudioSource song = menuSong.AddComponent<AudioSource>();
 		song.clip = new AudioClip("MenuSong", 120f);
-		song.loop = true;
 		song.Play();
 
 		// The intro text of 1-1, below the camera's game position (-10,-30,50)

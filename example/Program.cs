@@ -127,7 +127,7 @@ public class Host {
 		Player.PointerDown(point);
 		Player.Frame();
 		Player.PointerUp();
-		Player.Frame();
+		Player.Frames(2);
 	}
 
 	// A GUI button drawn in the last frame, by its text or its style name.

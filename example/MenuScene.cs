@@ -97,6 +97,7 @@ static class MenuScene {
 		episodes.blipIcon = blipIcon;
 		episodes.pageMaterial = pageMaterial;
 		episodes.episodeIcons = episodeIcons;
+		episodes.x_epItemList = new List<MenuPage3D>();
 		episodes.enabled = false;
 
 		LevelSelectionMenu3D levels = mainCamera.AddComponent<LevelSelectionMenu3D>();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -12,14 +13,25 @@ public class Game {
 	public readonly StringWriter Output = new StringWriter();
 	public readonly Host Host;
 
+	// The static fields of the game and the example as they were before any run: restored for each new game.
+	static readonly (FieldInfo field, object value)[] initial = typeof(ElveVan).Assembly.GetTypes().Concat(typeof(Host).Assembly.GetTypes())
+		.Where(t => !t.ContainsGenericParameters)
+		.SelectMany(t => {
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+			return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+		})
+		.Where(f => !f.IsLiteral && !f.IsInitOnly)
+		.Select(f => (f, Copy(f.GetValue(null))))
+		.ToArray();
+
+	static object Copy(object value) {
+		if (value is Array) return ((Array)value).Clone();
+		if (value is IList && value.GetType().IsGenericType) return Activator.CreateInstance(value.GetType(), value);
+		return value;
+	}
+
 	public Game(params string[] args) {
-		foreach (Type t in typeof(ElveVan).Assembly.GetTypes().Concat(typeof(Host).Assembly.GetTypes())) {
-			if (t.ContainsGenericParameters) continue;
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			}
-			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
-		}
+		foreach ((FieldInfo field, object value) in initial) field.SetValue(null, Copy(value));
 		PlayerPrefs.FilePath = null;
 		Player.Out = Output;
 		Host = new Host(args);
@@ -34,5 +46,15 @@ public class Game {
 
 	public string Screen() { return Run("screen"); }
 
-	public static T On<T>(string objectName) where T : Component { return GameObject.Find(objectName).GetComponent<T>(); }
+	// A prefs file holding these key=value lines, and a game started with it.
+	public static string TempPrefs(string lines) {
+		string path = Path.GetTempFileName();
+		File.WriteAllText(path, lines);
+		return path;
+	}
+	public static Game WithPrefs(string lines, params string[] args) {
+		return new Game(args.Concat(new[] { "--prefs", TempPrefs(lines) }).ToArray());
+	}
+
+	public static T Menu<T>() where T : Component { return Camera.main.GetComponent<T>(); }
 }

@@ -23,7 +23,7 @@ public class MenuTests {
 		Assert.Contains("Do you really want to quit?", game.Screen());
 
 		game = new Game("--platform", "Android", "--lite");
-		string printed = game.Run("frames 30", "click Agree", "click BuyFullButton");
+		string printed = game.Run("frames 30", "click Agree", "frames 10", "click BuyFullButton");
 		Assert.Null(GameObject.Find("ExitButton"));
 		Assert.Contains("open url: https://market.android.com/details?id=YOUR_APP_ID", printed);
 	}
@@ -69,7 +69,11 @@ public class MenuTests {
 		Assert.Equal(1, blips.Count(b => b.renderer.material.GetColor("_Color").r == 1));
 		game.Run("tap BackButton(Clone)", "frames 150");
 		Assert.True(Game.Menu<Main3D>().enabled);
+		Assert.False(Game.Menu<EpisodeSelectionMenu3D>().enabled);
 		Assert.True(Near(new Vector3(0, 0, -60), Camera.main.transform.position));
+		game.Run("tap EpisodesButton", "frames 100", "tap 3. Kinetics", "frames 100");
+		Assert.True(Game.Menu<LevelSelectionMenu3D>().enabled);
+		Assert.Equal(2, ElveVan.GetLevelList().currentPath);
 	}
 
 	[Fact]

@@ -87,6 +87,13 @@ namespace UnityEngine {
 		public Component AddComponent(string className) { return AddComponent(Player.FindType(className)); }
 		public Component AddComponent(Type type) {
 			Component c = (Component)Activator.CreateInstance(type, true);
+			// Unity's serializer gives a script's serialized lists, arrays and strings empty values, never null
+			foreach (FieldInfo f in Player.SerializedFields(type)) {
+				if (f.GetValue(c) != null) continue;
+				if (f.FieldType == typeof(string)) f.SetValue(c, "");
+				else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+			}
 			Attach(c);
 			Player.Added(c);
 			return c;

@@ -15,7 +15,7 @@ public class MenuMover : MonoBehaviour {
 	public static Vector3 MenuBGPos;
 	
 	//MenuMover menu trigger helper
-	public enum MenuDirection{toMain, toCredits, toEpisode, toLevel, toGame, toSettings, posOK, toNone, toInvalid}
+	public enum MenuDirection{toMain, toCredits, toEpisode, toLevel, toGame, toSettings, posOK, toNone}
 	public static MenuDirection menuDirection;
 	public static float MainFadeSpeed = 3.0f;
 	

@@ -249,7 +249,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
 	/// </summary>
 	protected override void FadeOut()
 	{		
-		if (MenuMover.menuDirection == MenuMover.MenuDirection.toInvalid)
+		if (MenuMover.menuDirection == MenuMover.MenuDirection.toMain)
 		{
 			DisableMe();
 		}

@@ -57,4 +57,15 @@ public class Game {
 	}
 
 	public static T Menu<T>() where T : Component { return Camera.main.GetComponent<T>(); }
+
+	// From the main menu to level n of galaxy 1 (open by the saved data), through the wormhole; the wormhole gone.
+	public static Game InLevel(int level, string prefs, params string[] args) {
+		Game game = WithPrefs(prefs, args);
+		game.Run("frames 30", "tap EpisodesButton", "frames 100", "tap 1. HelloWorld", "frames 100", "tap " + level, "frames 300");
+		return game;
+	}
+
+	// Lights every star of the example's level: the first goal, then the second in order.
+	public const string AllStars = "bounce Star0|bounce Star1|bounce Star2|bounce Star3|bounce Star4|bounce Star5|bounce Star6|frames 200";
+	public string Play(string commands) { return Run(commands.Split('|')); }
 }

@@ -1,0 +1,226 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Jobs 5-9: entering, playing, finishing, failing and pausing a level of the example's generic level scene.
+public class LevelTests {
+	const string ThreeOpen = "e0l0=3\ne0l1=3\n";
+
+	static GameRules Rules { get { return ElveVan.GetGameRules(); } }
+	static GameObject Ball { get { return ElveVan.getBall(); } }
+	static Texture StarTexture(string wall) { return GameObject.Find(wall).GetComponent<Wall>().visualPref.renderer.material.mainTexture; }
+
+	[Fact]
+	public void WormholeShrinksTheMenuLoadsTheLevelAndGrowsItIn() {
+		Game game = Game.WithPrefs(ThreeOpen);
+		game.Run("frames 30", "tap EpisodesButton", "frames 100", "tap 1. HelloWorld", "frames 100", "tap 3", "frames 60");
+		Assert.NotNull(GameObject.Find("WormHole(Clone)"));
+		Assert.Equal("Hexagon", ElveVan.GetLevelList().newLevelName);
+		Assert.Null(GameObject.Find("BG"));
+		GameObject level = GameObject.Find("Level");
+		Assert.True(level.transform.localScale.x < 1);
+		Assert.False(Ball.renderer.enabled);
+		game.Run("frames 100");
+		Assert.Null(GameObject.Find("WormHole(Clone)"));
+		Assert.Equal(Vector3.one, level.transform.localScale);
+		Assert.NotNull(Camera.main.GetComponent<ElveVan>());
+		Assert.Null(GameObject.Find("OldMainCamera"));
+		Assert.True(Ball.renderer.enabled);
+		Assert.Contains("ambient", AudioSource.Played);
+	}
+
+	[Fact]
+	public void FirstPressStartsDragTurnsBouncesCountAndPlayAndGoalsFollowEachOther() {
+		Game game = Game.InLevel(3, ThreeOpen);
+		Assert.Contains("gui label \"80\"", game.Screen());
+		game.Run("drag 200 0");
+		Assert.Equal(0, global::Ball.HitCount);
+		Assert.NotEqual(Vector3.zero, Ball.rigidbody.velocity);
+		Assert.NotEqual(0f, GameObject.Find("Level").transform.eulerAngles.y);
+		int sounds = AudioSource.Played.Count;
+		game.Run("bounce Ground");
+		Assert.Equal(1, global::Ball.HitCount);
+		Assert.Equal(sounds + 1, AudioSource.Played.Count);
+		Assert.Contains("gui label \"79\"", game.Screen());
+		game.Run("bounce Star0");
+		Assert.Equal("star_toggle", StarTexture("Star0").name);
+		Assert.Equal(83, Rules.hitLimit);
+		Assert.Null(GameObject.Find("Star4"));
+		game.Play("bounce Star1|bounce Star2|bounce Star3");
+		Assert.IsType<GoalHitAllWallsOrder>(Rules.CurrentGoal);
+		Assert.NotNull(GameObject.Find("Star4"));
+		Assert.Null(GameObject.Find("Star5"));
+		game.Run("bounce Star4");
+		Assert.NotNull(GameObject.Find("Star5"));
+	}
+
+	[Fact]
+	public void EachStarModeInBothGoals() {
+		Game game = Game.InLevel(3, ThreeOpen);
+		game.Play("drag 50 0|bounce Star0|bounce Star1|bounce Star1|bounce Star2|bounce Star3");
+		Assert.IsType<GoalHitAllWalls>(Rules.CurrentGoal);
+		game.Run("bounce Star1");
+		Assert.IsType<GoalHitAllWallsOrder>(Rules.CurrentGoal);
+		game.Play("bounce Star4|bounce Star5|bounce Star6");
+		Assert.Null(Rules.CurrentGoal);
+	}
+
+	[Fact]
+	public void NotesAreRandomUntilTheFirstStarThenTheMelodyInOrder() {
+		Game game = Game.InLevel(3, ThreeOpen);
+		string[] random = "D1, E1, G1, A1, Ais1, H1, D2, E2, G2, A2, Ais2, H2".ToUpperInvariant().Split(", ");
+		game.Play("drag 50 0|bounce Ground|bounce Ground|bounce Star0");
+		List<string> notes = AudioSource.Played.Where(n => n.Length <= 4 && char.IsDigit(n[n.Length - 1])).ToList();
+		Assert.Equal(3, notes.Count);
+		Assert.All(notes, n => Assert.Contains(n, random));
+		game.Play("bounce Ground|bounce Ground|bounce Ground|bounce Ground|bounce Ground|bounce Ground");
+		string played = string.Join(",", AudioSource.Played.Where(n => n.Length <= 4 && char.IsDigit(n[n.Length - 1])).Skip(3));
+		string[] songs = (string[])typeof(SongLibrary).GetField("songsTable", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(new SongLibrary());
+		Assert.Contains(songs, s => s.Replace(" ", "").ToUpperInvariant().StartsWith(played));
+	}
+
+	[Fact]
+	public void CompleteGivesStarsSavesProgressAndBestAndGoesOn() {
+		string prefs = Game.TempPrefs(ThreeOpen);
+		Game game = new Game("--prefs", prefs);
+		game.Run("frames 30", "tap EpisodesButton", "frames 100", "tap 1. HelloWorld", "frames 100", "tap 3", "frames 300", "drag 50 0");
+		game.Play(Game.AllStars);
+		string screen = game.Screen();
+		Assert.Contains("gui label \"1-3 complete!\"", screen);
+		Assert.Contains("gui label \"7 bounces\"", screen);
+		Assert.Equal(3, screen.Split("gui texture star_full").Length - 1);
+		Assert.Equal(4, DataStorage.GetLevelValue(0, 2));
+		Assert.Equal(7, DataStorage.GetLevelBest(0, 2));
+		Assert.True(GameObject.Find("MainCamera/ConfettiEmitter").GetComponent<ParticleEmitter>().emit);
+		game.Run("frames 150");
+		Assert.Contains("NEW RECORD!", game.Screen());
+		game.Run("click StartButton", "frames 300");
+		Assert.Equal(3, ElveVan.GetLevelList().currentLevel);
+		Assert.Equal("e1Triangle", ElveVan.GetLevelList().newLevelName);
+
+		// A later, worse run keeps the stars and the best; the level menu shows them, the next level open
+		game = new Game("--prefs", prefs);
+		game.Run("frames 30", "tap EpisodesButton", "frames 100", "tap 1. HelloWorld", "frames 100", "tap 3", "frames 300", "drag 50 0", "bounce Ground");
+		Rules.hitTargetPlatinum = Rules.hitTargetGold = 0;
+		game.Play(Game.AllStars);
+		Assert.Equal(2, Rules.LevelStars);
+		Assert.False(Rules.newRecord);
+		Assert.Equal(4, DataStorage.GetLevelValue(0, 2));
+		Assert.Equal(7, DataStorage.GetLevelBest(0, 2));
+		game.Run("click LevelMenuButton", "frames 200");
+		string menu = game.Screen();
+		Assert.Contains("3D level 3: icon, stars 3+1", menu);
+		Assert.Contains("3D level 4: icon", menu);
+		Assert.Contains("3D level 5: lock", menu);
+	}
+
+	[Fact]
+	public void RestartReloadsTheSameLevel() {
+		Game game = Game.InLevel(3, ThreeOpen);
+		game.Play("drag 50 0|" + Game.AllStars);
+		game.Run("click RestartButton", "frames 300");
+		Assert.Equal(2, ElveVan.GetLevelList().currentLevel);
+		Assert.IsType<GoalHitAllWalls>(Rules.CurrentGoal);
+		Assert.Contains("gui label \"80\"", game.Screen());
+	}
+
+	[Fact]
+	public void RedGiantSecondHitFailsAndSkipSavesTheLevelAsSkipped() {
+		Game game = Game.InLevel(3, ThreeOpen);
+		game.Play("drag 50 0|bounce Star2|bounce Star2|frames 150");
+		Assert.Null(Ball);
+		string screen = game.Screen();
+		Assert.Contains("gui label \"1-3 failed\"", screen);
+		Assert.Contains("gui label \"10 skips left\"", screen);
+		game.Run("click SkipButton", "frames 300");
+		Assert.Equal(0, DataStorage.GetLevelValue(0, 2));
+		Assert.True(DataStorage.IsLevelSkipped(0, 2));
+		Assert.Equal(3, ElveVan.GetLevelList().currentLevel);
+		game.Play("drag 50 0|bounce Star2|bounce Star2|frames 150");
+		Assert.Contains("gui label \"9 skips left\"", game.Screen());
+	}
+
+	[Fact]
+	public void SkipRules() {
+		// A completed level is simply passed, not counted as skipped
+		Game game = Game.InLevel(3, ThreeOpen + "e0l2=2\n");
+		game.Play("drag 50 0|bounce Star2|bounce Star2|frames 150|click SkipButton|frames 300");
+		Assert.False(DataStorage.IsLevelSkipped(0, 2));
+		Assert.Equal(2, DataStorage.GetLevelValue(0, 2));
+		Assert.Equal(3, ElveVan.GetLevelList().currentLevel);
+
+		// No skips left: Skip does nothing
+		string skipped = string.Join(",", Enumerable.Range(0, 10).Select(l => "e1l" + l));
+		game = Game.InLevel(3, ThreeOpen + "skipped=" + skipped + "\n");
+		game.Play("drag 50 0|bounce Star2|bounce Star2|frames 150|click SkipButton|frames 300");
+		Assert.Contains("gui label \"0 skips left\"", game.Screen());
+		Assert.Equal(2, ElveVan.GetLevelList().currentLevel);
+
+		// The final level cannot be skipped
+		game = Game.InLevel(15, string.Concat(Enumerable.Range(0, 14).Select(l => "e0l" + l + "=1\n")));
+		game.Play("drag 50 0|bounce Star2|bounce Star2|frames 150|click SkipButton|frames 300");
+		Assert.Contains("gui label \"Cannot skip final level\"", game.Screen());
+		Assert.Equal(-1, DataStorage.GetLevelValue(0, 14));
+
+		// A skipped level completed later leaves the skip list
+		game = Game.InLevel(3, ThreeOpen + "e0l2=0\nskipped=e0l1,e0l2\n");
+		game.Play("drag 50 0|" + Game.AllStars);
+		Assert.False(DataStorage.IsLevelSkipped(0, 2));
+		Assert.Equal(1, DataStorage.SkippedLevelCount());
+	}
+
+	[Fact]
+	public void HitLimitAndMeteorFailTheGoal() {
+		Game game = Game.InLevel(3, ThreeOpen);
+		game.Run("drag 50 0");
+		Rules.hitLimit = 2;
+		game.Play("bounce Ground|bounce Ground|frames 100");
+		Assert.Contains("1-3 failed", game.Screen());
+
+		game = Game.InLevel(3, ThreeOpen);
+		game.Play("drag 50 0|frames 260");
+		Assert.NotNull(GameObject.Find("MeteorVisual(Clone)"));
+		game.Play("trigger MeteorVisual(Clone)|frames 100");
+		Assert.Contains("1-3 failed", game.Screen());
+	}
+
+	[Fact]
+	public void PauseStopsTimeMutesResumesAndOpensTheLevelMenu() {
+		Game game = Game.InLevel(3, ThreeOpen);
+		game.Run("drag 50 0", "click PauseButton");
+		string screen = game.Screen();
+		Assert.Contains("gui label \"1-3\"", screen);
+		Assert.DoesNotContain("PauseButton", screen);
+		Assert.DoesNotContain("gui label \"80\"", screen);
+		Assert.Equal(0, Time.timeScale);
+		game.Run("frames 100");
+		Assert.True(GameObject.Find("BallStartTrail").active);
+		game.Run("click MuteButton");
+		Assert.Equal(0, AudioListener.volume);
+		Assert.Contains("UnMuteButton", game.Screen());
+		game.Run("click StartButton", "frames 60");
+		Assert.Equal(1, Time.timeScale);
+		Assert.Null(GameObject.Find("BallStartTrail"));
+		game.Run("key Menu");
+		Assert.Equal(0, Time.timeScale);
+		game.Run("key Menu", "send MainCamera OnApplicationPause true");
+		Assert.Equal(0, Time.timeScale);
+		game.Run("click LevelMenuButton", "frames 100");
+		Assert.True(Game.Menu<LevelSelectionMenu3D>().enabled);
+		Assert.Equal(1, Time.timeScale);
+	}
+
+	[Fact]
+	public void PauseAskedForWhileLoadingOpensOnceTheWormholeIsGone() {
+		Game game = Game.WithPrefs(ThreeOpen);
+		game.Run("frames 30", "tap EpisodesButton", "frames 100", "tap 1. HelloWorld", "frames 100", "tap 3", "frames 60");
+		Assert.NotNull(GameObject.Find("WormHole(Clone)"));
+		game.Run("key Menu");
+		Assert.Equal(1, Time.timeScale);
+		game.Run("frames 100");
+		Assert.Equal(0, Time.timeScale);
+		Assert.Contains("RestartButton", game.Screen());
+	}
+}

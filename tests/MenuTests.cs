@@ -166,6 +166,8 @@ public class MenuTests {
 
 		game = new Game("--platform", "Android", "--prefs", prefs);
 		Assert.False(EulaGUI.showEula);
+		game = new Game("--platform", "Android", "--prefs", Game.TempPrefs("eula=2\n"));
+		Assert.True(EulaGUI.showEula);
 		game = new Game("--platform", "Android");
 		game.Run("click Disagree");
 		Assert.True(Player.QuitRequested);

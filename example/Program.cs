@@ -97,7 +97,8 @@ public class Host {
 			Player.Frame();
 			break;
 		case "screen":
-			Screen();
+			if (words.Length == 1) Screen();
+			foreach (string name in words.Skip(1)) Where(name);
 			break;
 		case "quit":
 			return false;
@@ -201,6 +202,18 @@ public class Host {
 			if (!outline) Player.Print("gui " + r);
 			previous = r;
 		}
+	}
+
+	// Where a game object is: its transform and state.
+	static void Where(string name) {
+		GameObject go = GameObject.Find(name);
+		if (go == null) {
+			Player.Print(name + ": none active");
+			return;
+		}
+		Transform t = go.transform;
+		Player.Print(name + ": position " + t.position + ", rotation " + t.eulerAngles + ", scale " + t.localScale
+			+ (go.renderer != null ? ", renderer " + (go.renderer.enabled ? "on" : "off") : ""));
 	}
 
 	static void Main(string[] args) {

@@ -113,11 +113,10 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public float volume = 1f, panLevel = 1f;
-		public bool isPlaying { get; private set; }
 		// Host API: the clips played so far, newest last.
 		public static List<string> Played = new List<string>();
-		public void Play() { isPlaying = true; Played.Add(clip == null ? "(none)" : clip.name); }
-		public void Stop() { isPlaying = false; }
+		public void Play() { Played.Add(clip == null ? "(none)" : clip.name); }
+		public void Stop() { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { Played.Add(clip == null ? "(none)" : clip.name); }
 	}
 }

@@ -365,7 +365,7 @@ namespace UnityEngine {
 		public static void PointerDown(Vector2 screen) { Input.Press(screen); }
 		public static void PointerMove(Vector2 screen) { Input.mousePos = screen; }
 		public static void PointerUp() { Input.Release(); }
-		public static void KeyDown(string key) { Input.keysDown.Add(Input.Normalize(key)); Input.keysHeld.Add(Input.Normalize(key)); }
+		public static void KeyDown(string key) { Input.keysHeld.Add(Input.Normalize(key)); }
 		public static void KeyUp(string key) { Input.keysHeld.Remove(Input.Normalize(key)); Input.keysUp.Add(Input.Normalize(key)); }
 		public static void Orient(DeviceOrientation orientation) { Input.deviceOrientation = orientation; }
 
@@ -421,7 +421,7 @@ namespace UnityEngine {
 		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
 	}
 
-	public enum KeyCode { None, Return, Escape, Menu, UpArrow, DownArrow, RightArrow, LeftArrow, Space }
+	public enum KeyCode { None, Return, Escape, Menu, UpArrow, DownArrow, RightArrow, LeftArrow }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch {
@@ -434,17 +434,17 @@ namespace UnityEngine {
 	public static class Input {
 		internal static bool held, down, up;
 		internal static Vector2 mousePos, prevPos, downPos;
-		internal static HashSet<string> keysDown = new HashSet<string>(), keysHeld = new HashSet<string>(), keysUp = new HashSet<string>();
+		internal static HashSet<string> keysHeld = new HashSet<string>(), keysUp = new HashSet<string>();
 		public static DeviceOrientation deviceOrientation { get; internal set; }
 
 		internal static void Reset() {
 			held = down = up = false;
-			keysDown.Clear(); keysHeld.Clear(); keysUp.Clear();
+			keysHeld.Clear(); keysUp.Clear();
 			deviceOrientation = DeviceOrientation.LandscapeLeft;
 		}
 		internal static void Press(Vector2 p) { held = down = true; mousePos = prevPos = downPos = p; }
 		internal static void Release() { held = false; up = true; }
-		internal static void EndFrame() { down = up = false; prevPos = mousePos; keysDown.Clear(); keysUp.Clear(); }
+		internal static void EndFrame() { down = up = false; prevPos = mousePos; keysUp.Clear(); }
 
 		internal static string Normalize(string key) {
 			KeyCode code;
@@ -461,7 +461,6 @@ namespace UnityEngine {
 
 		public static bool GetKey(KeyCode key) { return keysHeld.Contains(Normalize(key.ToString())); }
 		public static bool GetKey(string name) { return keysHeld.Contains(Normalize(name)); }
-		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(Normalize(key.ToString())); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(Normalize(key.ToString())); }
 		public static bool GetKeyUp(string name) { return keysUp.Contains(Normalize(name)); }
 

@@ -7,7 +7,6 @@ using System.Linq;
 namespace UnityEngine {
 	public class Camera : Behaviour {
 		public float fov = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f;
-		public float fieldOfView { get { return fov; } set { fov = value; } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		// The first enabled camera tagged MainCamera.

@@ -250,7 +250,7 @@ namespace UnityEngine {
 				if (value == parentTransform) return;
 				Vector3 p = position, s = lossyScale;
 				Quaternion r = rotation;
-				if (parentTransform != null) parentTransform.children.Remove(this);
+				if (parentTransform != null) parentTransform.children.RemoveAll(c => ReferenceEquals(c, this));
 				parentTransform = value;
 				if (value != null) value.children.Add(this);
 				position = p;

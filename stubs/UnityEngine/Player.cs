@@ -176,7 +176,7 @@ namespace UnityEngine {
 			foreach (Component c in parts) c.destroyed = true;
 			if (go != null) {
 				foreach (Transform t in go.transform.Subtree()) t.gameObject.destroyed = true;
-				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
+				if (go.transform.parent != null) go.transform.parent.children.RemoveAll(c => ReferenceEquals(c, go.transform));
 			}
 			invokes.RemoveAll(i => i.target.destroyed);
 			routines.RemoveAll(r => r.owner.destroyed);

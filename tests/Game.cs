@@ -61,8 +61,13 @@ public class Game {
 	// From the main menu to level n of galaxy 1 (open by the saved data), through the wormhole; the wormhole gone.
 	public static Game InLevel(int level, string prefs, params string[] args) {
 		Game game = WithPrefs(prefs, args);
-		game.Run("frames 30", "tap EpisodesButton", "frames 100", "tap 1. HelloWorld", "frames 100", "tap " + level, "frames 300");
+		game.Enter(level, 300);
 		return game;
+	}
+
+	// Taps level n in the level menu of galaxy 1 and runs these frames.
+	public string Enter(int level, int frames) {
+		return Run("frames 30", "tap EpisodesButton", "frames 100", "tap 1. HelloWorld", "frames 100", "tap " + level, "frames " + frames);
 	}
 
 	// Lights every star of the example's level: the first goal, then the second in order.

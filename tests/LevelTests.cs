@@ -15,7 +15,7 @@ public class LevelTests {
 	[Fact]
 	public void WormholeShrinksTheMenuLoadsTheLevelAndGrowsItIn() {
 		Game game = Game.WithPrefs(ThreeOpen);
-		game.Run("frames 30", "tap EpisodesButton", "frames 100", "tap 1. HelloWorld", "frames 100", "tap 3", "frames 60");
+		game.Enter(3, 60);
 		Assert.NotNull(GameObject.Find("WormHole(Clone)"));
 		Assert.Equal("Hexagon", ElveVan.GetLevelList().newLevelName);
 		Assert.Null(GameObject.Find("BG"));
@@ -85,7 +85,8 @@ public class LevelTests {
 	public void CompleteGivesStarsSavesProgressAndBestAndGoesOn() {
 		string prefs = Game.TempPrefs(ThreeOpen);
 		Game game = new Game("--prefs", prefs);
-		game.Run("frames 30", "tap EpisodesButton", "frames 100", "tap 1. HelloWorld", "frames 100", "tap 3", "frames 300", "drag 50 0");
+		game.Enter(3, 300);
+		game.Run("drag 50 0");
 		game.Play(Game.AllStars);
 		string screen = game.Screen();
 		Assert.Contains("gui label \"1-3 complete!\"", screen);
@@ -102,7 +103,8 @@ public class LevelTests {
 
 		// A later, worse run keeps the stars and the best; the level menu shows them, the next level open
 		game = new Game("--prefs", prefs);
-		game.Run("frames 30", "tap EpisodesButton", "frames 100", "tap 1. HelloWorld", "frames 100", "tap 3", "frames 300", "drag 50 0", "bounce Ground");
+		game.Enter(3, 300);
+		game.Run("drag 50 0", "bounce Ground");
 		Rules.hitTargetPlatinum = Rules.hitTargetGold = 0;
 		game.Play(Game.AllStars);
 		Assert.Equal(2, Rules.LevelStars);
@@ -215,7 +217,7 @@ public class LevelTests {
 	[Fact]
 	public void PauseAskedForWhileLoadingOpensOnceTheWormholeIsGone() {
 		Game game = Game.WithPrefs(ThreeOpen);
-		game.Run("frames 30", "tap EpisodesButton", "frames 100", "tap 1. HelloWorld", "frames 100", "tap 3", "frames 60");
+		game.Enter(3, 60);
 		Assert.NotNull(GameObject.Find("WormHole(Clone)"));
 		game.Run("key Menu");
 		Assert.Equal(1, Time.timeScale);

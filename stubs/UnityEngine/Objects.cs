@@ -27,9 +27,8 @@ namespace UnityEngine {
 		}
 
 		public static Object Instantiate(Object original) {
-			GameObject go = original as GameObject ?? ((Component)original).gameObject;
-			GameObject copy = Player.Copy(go);
-			return original is GameObject ? copy : copy.GetComponent(original.GetType());
+			Transform t = (original as GameObject ?? ((Component)original).gameObject).transform;
+			return Instantiate(original, t.position, t.rotation);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {

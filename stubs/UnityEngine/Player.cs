@@ -183,10 +183,6 @@ namespace UnityEngine {
 		}
 
 		// Instantiate: a deep copy of the hierarchy; fields pointing inside it point at the copy.
-		internal static GameObject Copy(GameObject original) {
-			return Copy(original, original.transform.position, original.transform.rotation);
-		}
-
 		internal static GameObject Copy(GameObject original, Vector3 position, Quaternion rotation) {
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject root = CopyTree(original, null, map);

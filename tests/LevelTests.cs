@@ -68,6 +68,17 @@ public class LevelTests {
 	}
 
 	[Fact]
+	public void HelpHandShowsOnTheFirstLevelUntilItIsTurned() {
+		Game game = new Game();
+		game.Enter(1, 2200);
+		Assert.NotNull(GameObject.Find("HelpHandPrefab(Clone)"));
+		game.Run("drag 300 0", "frames 700");
+		Assert.Null(GameObject.Find("HelpHandPrefab(Clone)"));
+		// A later wormhole shows the help again: the hand stays gone
+		Assert.DoesNotContain("exception", game.Run("send MainCamera WormHoleDestroyedHandler", "frames 3"));
+	}
+
+	[Fact]
 	public void NotesAreRandomUntilTheFirstStarThenTheMelodyInOrder() {
 		Game game = Game.InLevel(3, ThreeOpen);
 		string[] random = "D1, E1, G1, A1, Ais1, H1, D2, E2, G2, A2, Ais2, H2".ToUpperInvariant().Split(", ");
@@ -91,6 +102,7 @@ public class LevelTests {
 		string screen = game.Screen();
 		Assert.Contains("gui label \"1-3 complete!\"", screen);
 		Assert.Contains("gui label \"7 bounces\"", screen);
+		Assert.Contains("gui texture  at (0, 0, 960x640)", screen);
 		Assert.Equal(3, screen.Split("gui texture star_full").Length - 1);
 		Assert.Equal(4, DataStorage.GetLevelValue(0, 2));
 		Assert.Equal(7, DataStorage.GetLevelBest(0, 2));
@@ -191,6 +203,9 @@ public class LevelTests {
 	[Fact]
 	public void PauseStopsTimeMutesResumesAndOpensTheLevelMenu() {
 		Game game = Game.InLevel(3, ThreeOpen);
+		// The app coming back from the background does not pause
+		game.Run("send MainCamera OnApplicationPause false");
+		Assert.Equal(1, Time.timeScale);
 		game.Run("drag 50 0", "click PauseButton");
 		string screen = game.Screen();
 		Assert.Contains("gui label \"1-3\"", screen);

@@ -96,6 +96,11 @@ public class MenuTests {
 		Assert.Contains("3D level 2: skipped, stars 0", screen);
 		Assert.Contains("3D level 3: icon, stars 0", screen);
 		for (int i = 4; i <= 15; i++) Assert.Contains("3D level " + i + ": lock, stars 0", screen);
+		// A page hidden and shown again keeps its locks
+		GameObject page = ((LevelItem3D[])Object.FindObjectsOfType(typeof(LevelItem3D))).First(l => l.LevelText == "5").transform.parent.gameObject;
+		page.SetActiveRecursively(false);
+		page.SetActiveRecursively(true);
+		Assert.Contains("3D level 5: lock", game.Screen());
 		game.Run("tap 4", "frames 100");
 		Assert.True(Game.Menu<LevelSelectionMenu3D>().enabled);
 		game.Run("tap 3", "frames 300");

@@ -313,7 +313,7 @@ public class PauseMenu : MonoBehaviour
 
     void OnApplicationPause(bool paused)
     {
-        if (!menuVisible)
+        if (paused && !menuVisible)
             PauseRequested();
     }
 

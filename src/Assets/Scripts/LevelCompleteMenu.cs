@@ -232,6 +232,12 @@ public class LevelCompleteMenu : MonoBehaviour
 		//save color
 		Color origColor = GUI.color;
 		
+		//darkening overlay (the fade to menu draws its own)
+		if(state != State.FadeToMenu)
+		{
+			GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), fadeTexture);
+		}
+		
 		if(state == State.Complete || state == State.CompleteWithButtons)
 		{
 			if(levelList)

@@ -70,7 +70,7 @@ public class HelpHUD : MonoBehaviour
                 this.rotateComplete = true;
             }
 
-            if (this.rotateComplete && this.timeComplete)
+            if (this.handTransform != null && this.rotateComplete && this.timeComplete)
             {
                 Object.Destroy(this.handTransform.gameObject);
                 this.handTransform = null;

@@ -35,7 +35,7 @@ public class LevelItem3D : MenuItem3D {
 
     void OnEnable() {
         if (initialized) {
-            Initialize(numStars, id, enabled, levelText, skipped, textSize);
+            Initialize(numStars, id, itemEnabled, levelText, skipped, textSize);
         }
     }
 

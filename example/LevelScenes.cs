@@ -139,7 +139,7 @@ static class LevelScenes {
 		cam.AddComponent<Camera>();
 		cam.AddComponent<AudioListener>();
 		cam.AddComponent<AudioSource>();
-		cam.AddComponent<ElveVan>();
+		cam.AddComponent<GameController>();
 		cam.AddComponent<GameRules>().fanfareClips = new List<AudioClip> { new AudioClip("fanfare", 2) };
 		cam.AddComponent<HUD>();
 		cam.AddComponent<RotationControls>();

@@ -27,10 +27,10 @@ public class Host {
 				}
 				break;
 			case "--lite":
-				ElveVan.liteVersion = true;
+				GameController.liteVersion = true;
 				break;
 			case "--debug":
-				ElveVan.debug = true;
+				GameController.debug = true;
 				break;
 			case "--prefs":
 				PlayerPrefs.FilePath = args[++i];
@@ -76,7 +76,7 @@ public class Host {
 			break;
 		case "bounce":
 		case "trigger":
-			GameObject ball = ElveVan.getBall(), other = GameObject.Find(rest);
+			GameObject ball = GameController.getBall(), other = GameObject.Find(rest);
 			if (ball == null || other == null) {
 				Player.Print("no " + (ball == null ? "ball" : rest));
 				break;
@@ -180,7 +180,7 @@ public class Host {
 		Camera cam = Camera.main;
 		Player.Print("orientation " + UnityEngine.Screen.orientation + ", time scale " + Time.timeScale.ToString(CultureInfo.InvariantCulture));
 		Player.Print("camera " + (cam == null ? "none" : cam.name + " at " + cam.transform.position));
-		GameObject levelObject = ElveVan.getLevel();
+		GameObject levelObject = GameController.getLevel();
 		if (levelObject != null) Player.Print("level " + levelObject.transform.eulerAngles.y.ToString("F0", CultureInfo.InvariantCulture) + " degrees, " + Ball.HitCount + " bounces");
 		if (cam != null) {
 			IEnumerable<string> menus = MenuScripts.Where(s => { Behaviour b = cam.GetComponent(s) as Behaviour; return b != null && b.enabled; });

@@ -27,9 +27,9 @@ public class CutSceneTests {
 		Assert.Contains("Completed%201.%20HelloWorld%20in%20AstroComet", Player.Opened.Single());
 		Assert.NotNull(Game.Menu<GalaxyCompleteHUD>());
 		game.Run("drag 0 0", "frames 300");
-		Assert.Equal(1, ElveVan.GetLevelList().currentPath);
-		Assert.Equal(0, ElveVan.GetLevelList().currentLevel);
-		Assert.Equal("CoCube", ElveVan.GetLevelList().newLevelName);
+		Assert.Equal(1, GameController.GetLevelList().currentPath);
+		Assert.Equal(0, GameController.GetLevelList().currentLevel);
+		Assert.Equal("CoCube", GameController.GetLevelList().newLevelName);
 		Assert.NotNull(GameObject.Find("Level"));
 	}
 
@@ -38,7 +38,7 @@ public class CutSceneTests {
 		Game game = Game.InLevel(15, "", "--lite");
 		game.Play("drag 50 0|" + Game.AllStars + "|click StartButton|frames 300|drag 0 0|frames 300");
 		Assert.True(Game.Menu<EpisodeSelectionMenu3D>().enabled);
-		Assert.Equal(0, ElveVan.GetLevelList().currentPath);
+		Assert.Equal(0, GameController.GetLevelList().currentPath);
 	}
 
 	[Fact]

@@ -14,7 +14,7 @@ public class Game {
 	public readonly Host Host;
 
 	// The static fields of the game and the example as they were before any run: restored for each new game.
-	static readonly (FieldInfo field, object value)[] initial = typeof(ElveVan).Assembly.GetTypes().Concat(typeof(Host).Assembly.GetTypes())
+	static readonly (FieldInfo field, object value)[] initial = typeof(GameController).Assembly.GetTypes().Concat(typeof(Host).Assembly.GetTypes())
 		.Where(t => !t.ContainsGenericParameters)
 		.SelectMany(t => {
 			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);

@@ -8,8 +8,8 @@ using Xunit;
 public class LevelTests {
 	const string ThreeOpen = "e0l0=3\ne0l1=3\n";
 
-	static GameRules Rules { get { return ElveVan.GetGameRules(); } }
-	static GameObject Ball { get { return ElveVan.getBall(); } }
+	static GameRules Rules { get { return GameController.GetGameRules(); } }
+	static GameObject Ball { get { return GameController.getBall(); } }
 	static Texture StarTexture(string wall) { return GameObject.Find(wall).GetComponent<Wall>().visualPref.renderer.material.mainTexture; }
 
 	[Fact]
@@ -17,7 +17,7 @@ public class LevelTests {
 		Game game = Game.WithPrefs(ThreeOpen);
 		game.Enter(3, 60);
 		Assert.NotNull(GameObject.Find("WormHole(Clone)"));
-		Assert.Equal("Hexagon", ElveVan.GetLevelList().newLevelName);
+		Assert.Equal("Hexagon", GameController.GetLevelList().newLevelName);
 		Assert.Null(GameObject.Find("BG"));
 		GameObject level = GameObject.Find("Level");
 		Assert.True(level.transform.localScale.x < 1);
@@ -25,7 +25,7 @@ public class LevelTests {
 		game.Run("frames 100");
 		Assert.Null(GameObject.Find("WormHole(Clone)"));
 		Assert.Equal(Vector3.one, level.transform.localScale);
-		Assert.NotNull(Camera.main.GetComponent<ElveVan>());
+		Assert.NotNull(Camera.main.GetComponent<GameController>());
 		Assert.Null(GameObject.Find("OldMainCamera"));
 		Assert.True(Ball.renderer.enabled);
 		Assert.Contains("ambient", AudioSource.Played);
@@ -110,8 +110,8 @@ public class LevelTests {
 		game.Run("frames 150");
 		Assert.Contains("NEW RECORD!", game.Screen());
 		game.Run("click StartButton", "frames 300");
-		Assert.Equal(3, ElveVan.GetLevelList().currentLevel);
-		Assert.Equal("e1Triangle", ElveVan.GetLevelList().newLevelName);
+		Assert.Equal(3, GameController.GetLevelList().currentLevel);
+		Assert.Equal("e1Triangle", GameController.GetLevelList().newLevelName);
 
 		// A later, worse run keeps the stars and the best; the level menu shows them, the next level open
 		game = new Game("--prefs", prefs);
@@ -135,7 +135,7 @@ public class LevelTests {
 		Game game = Game.InLevel(3, ThreeOpen);
 		game.Play("drag 50 0|" + Game.AllStars);
 		game.Run("click RestartButton", "frames 300");
-		Assert.Equal(2, ElveVan.GetLevelList().currentLevel);
+		Assert.Equal(2, GameController.GetLevelList().currentLevel);
 		Assert.IsType<GoalHitAllWalls>(Rules.CurrentGoal);
 		Assert.Contains("gui label \"80\"", game.Screen());
 	}
@@ -151,7 +151,7 @@ public class LevelTests {
 		game.Run("click SkipButton", "frames 300");
 		Assert.Equal(0, DataStorage.GetLevelValue(0, 2));
 		Assert.True(DataStorage.IsLevelSkipped(0, 2));
-		Assert.Equal(3, ElveVan.GetLevelList().currentLevel);
+		Assert.Equal(3, GameController.GetLevelList().currentLevel);
 		game.Play("drag 50 0|bounce Star2|bounce Star2|frames 150");
 		Assert.Contains("gui label \"9 skips left\"", game.Screen());
 	}
@@ -163,14 +163,14 @@ public class LevelTests {
 		game.Play("drag 50 0|bounce Star2|bounce Star2|frames 150|click SkipButton|frames 300");
 		Assert.False(DataStorage.IsLevelSkipped(0, 2));
 		Assert.Equal(2, DataStorage.GetLevelValue(0, 2));
-		Assert.Equal(3, ElveVan.GetLevelList().currentLevel);
+		Assert.Equal(3, GameController.GetLevelList().currentLevel);
 
 		// No skips left: Skip does nothing
 		string skipped = string.Join(",", Enumerable.Range(0, 10).Select(l => "e1l" + l));
 		game = Game.InLevel(3, ThreeOpen + "skipped=" + skipped + "\n");
 		game.Play("drag 50 0|bounce Star2|bounce Star2|frames 150|click SkipButton|frames 300");
 		Assert.Contains("gui label \"0 skips left\"", game.Screen());
-		Assert.Equal(2, ElveVan.GetLevelList().currentLevel);
+		Assert.Equal(2, GameController.GetLevelList().currentLevel);
 
 		// The final level cannot be skipped
 		game = Game.InLevel(15, string.Concat(Enumerable.Range(0, 14).Select(l => "e0l" + l + "=1\n")));

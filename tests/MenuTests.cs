@@ -73,7 +73,7 @@ public class MenuTests {
 		Assert.True(Near(new Vector3(0, 0, -60), Camera.main.transform.position));
 		game.Run("tap EpisodesButton", "frames 100", "tap 3. Kinetics", "frames 100");
 		Assert.True(Game.Menu<LevelSelectionMenu3D>().enabled);
-		Assert.Equal(2, ElveVan.GetLevelList().currentPath);
+		Assert.Equal(2, GameController.GetLevelList().currentPath);
 	}
 
 	[Fact]
@@ -82,7 +82,7 @@ public class MenuTests {
 		game.Run("frames 30", "tap EpisodesButton", "frames 100", "tap 2. Focus", "frames 5");
 		Assert.Contains("Galaxy available in full version!", game.Screen());
 		Assert.False(Game.Menu<LevelSelectionMenu3D>().enabled);
-		Assert.Equal(0, ElveVan.GetLevelList().currentPath);
+		Assert.Equal(0, GameController.GetLevelList().currentPath);
 		game.Run("frames 200");
 		Assert.DoesNotContain("Galaxy available in full version!", game.Screen());
 	}
@@ -105,7 +105,7 @@ public class MenuTests {
 		Assert.True(Game.Menu<LevelSelectionMenu3D>().enabled);
 		game.Run("tap 3", "frames 300");
 		Assert.NotNull(GameObject.Find("Level"));
-		Assert.Equal(2, ElveVan.GetLevelList().currentLevel);
+		Assert.Equal(2, GameController.GetLevelList().currentLevel);
 	}
 
 	[Fact]

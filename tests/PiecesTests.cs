@@ -64,7 +64,7 @@ public class PiecesTests {
 		ParticleAnimator trail = GameObject.Find("Ball/Ball").GetComponent<ParticleAnimator>();
 		Color start = trail.colorAnimation[0];
 		game.Run("drag 50 0");
-		ElveVan.GetGameRules().hitLimit = 10;
+		GameController.GetGameRules().hitLimit = 10;
 		game.Play("bounce Ground|bounce Ground|bounce Ground|bounce Ground|bounce Ground|bounce Ground");
 		Assert.Equal(start, trail.colorAnimation[0]);
 		game.Run("bounce Ground");

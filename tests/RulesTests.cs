@@ -5,7 +5,7 @@ using Xunit;
 // The rules the jobs rest on: star thresholds of each galaxy and of the lite table, the star count, the skip list.
 public class RulesTests {
 	static GameRules RulesFor(int path, int level) {
-		LevelList levelList = ElveVan.GetLevelList();
+		LevelList levelList = GameController.GetLevelList();
 		levelList.currentPath = path;
 		levelList.currentLevel = level;
 		return new GameObject("Rules").AddComponent<GameRules>();

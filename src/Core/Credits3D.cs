@@ -46,7 +46,7 @@ public class Credits3D : MonoBehaviour {
 	
 	void OnEnable()
 	{
-		ElveVan.GetSocialHUD().HideButtons();
+		GameController.GetSocialHUD().HideButtons();
 		
 		scrollEnabled = false;
 		cameraLerpPos = 0.0f;
@@ -55,7 +55,7 @@ public class Credits3D : MonoBehaviour {
 		useGUILayout = false;
 		credistRolled = false;
 		skin = Resources.Load("DefaultSkin") as GUISkin;
-		TALDEVIO.AdjustFontSize(skin);
+		GUIHelper.AdjustFontSize(skin);
 	}
 	
 	void SceneDrag(float delta)
@@ -80,7 +80,7 @@ public class Credits3D : MonoBehaviour {
         {
             if (LevelList.confirmDialogVisible == false)
             {
-                ElveVan.PlayClick();
+                GameController.PlayClick();
                 alpha = 1f;
                 MenuMover.menuDirection = MenuMover.MenuDirection.toMain;
             }
@@ -96,7 +96,7 @@ public class Credits3D : MonoBehaviour {
 		{
 			if(Input.GetKeyUp(KeyCode.Escape) || Input.GetKeyUp("joystick button 3") || Input.GetKeyUp("joystick button 0"))
 			{
-				ElveVan.PlayClick();
+				GameController.PlayClick();
                 alpha = 1f;
                 MenuMover.menuDirection = MenuMover.MenuDirection.toMain;
 			}
@@ -194,7 +194,7 @@ public class Credits3D : MonoBehaviour {
 		
 		if(Input.GetKeyUp(KeyCode.Escape) && LevelList.isSonyXperia)
 		{
-			ElveVan.PlayClick();
+			GameController.PlayClick();
 			alpha = 1.0f;
             MenuMover.menuDirection = MenuMover.MenuDirection.toMain;
 		}
@@ -227,7 +227,7 @@ public class Credits3D : MonoBehaviour {
 		
 		if(alpha <= 0.0f)
 		{
-			ElveVan.ActivateMenu(ElveVan.TargetMenu.Main);
+			GameController.ActivateMenu(GameController.TargetMenu.Main);
 			CreditsObject.transform.position = cStartPos;
 			
 			SetAlphaTo(1.0f);

@@ -47,7 +47,7 @@ public class LightController : MonoBehaviour {
         newDirectionalIntensity = directional.intensity;
         directionalOriginalIntensity = directional.intensity;
 
-        ballObj = ElveVan.getBall();
+        ballObj = GameController.getBall();
         if (ballObj)
         {
             lightPlane = Instantiate(lightPlane, Vector3.zero, Quaternion.Euler(270, 0, 0)) as GameObject;

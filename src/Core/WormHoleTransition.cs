@@ -42,7 +42,7 @@ public class WormHoleTransition : MonoBehaviour {
 	void Start () {
 		steps = TranslationSteps.Ready;
 		
-		levelList = ElveVan.GetLevelList();
+		levelList = GameController.GetLevelList();
 		if(levelList == null)
 		{
 			Debug.LogError("LevelList Missing!");
@@ -55,7 +55,7 @@ public class WormHoleTransition : MonoBehaviour {
 			AlignWormHole(oldCamera);
 		
 		
-		level = ElveVan.getLevel();
+		level = GameController.getLevel();
 		if(level)
 		{
 			levelScript = level.GetComponent<Level>();
@@ -94,7 +94,7 @@ public class WormHoleTransition : MonoBehaviour {
 	{
 		levelList.AsyncLevelLoaded -= AsyncLevelLoaded;	
 		level = GameObject.Find("Level");
-		ball = ElveVan.getBall();
+		ball = GameController.getBall();
 		if(level)
 		{
 			levelScript = level.GetComponent<Level>();
@@ -338,7 +338,7 @@ public class WormHoleTransition : MonoBehaviour {
 	{
 		Destroy(gameObject);
 		Camera.main.gameObject.SendMessage("WormHoleDestroyedHandler", SendMessageOptions.DontRequireReceiver);
-		GameObject ballObj = ElveVan.getBall();
+		GameObject ballObj = GameController.getBall();
 		if(ballObj && ballObj.GetComponent<Ball>())
 		{
 			ballObj.GetComponent<Ball>().EnableRenderers();

@@ -31,26 +31,26 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
     /// </summary>
 	protected override void AwakeMenu()
 	{
-        ElveVan.GetSocialHUD().HideButtons();
+        GameController.GetSocialHUD().HideButtons();
 		
-		menuType = ElveVan.TargetMenu.Episodes;
+		menuType = GameController.TargetMenu.Episodes;
 		canSkipLevel = false;
 
-		enabled = (ElveVan.targetMenu ==  ElveVan.TargetMenu.Episodes)
-		 || (ElveVan.targetMenu ==  ElveVan.TargetMenu.Levels);
+		enabled = (GameController.targetMenu ==  GameController.TargetMenu.Episodes)
+		 || (GameController.targetMenu ==  GameController.TargetMenu.Levels);
 		
 		backToMain = false;
 
-        levelList = ElveVan.GetLevelList();
+        levelList = GameController.GetLevelList();
 
         if (levelList)
         {
             prevViewedPage = levelList.currentPath / 2;
         }
 
-        if (ElveVan.liteVersion)
+        if (GameController.liteVersion)
         {
-            socialHUD = ElveVan.GetSocialHUD();
+            socialHUD = GameController.GetSocialHUD();
         }
 
 		backButtonScale = 0.5f;
@@ -65,7 +65,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
 		// set icons
 		LCSlidingMenuBase3D.episodeIcons = episodeIcons;
 		
-		LevelList levelList = ElveVan.GetLevelList();
+		LevelList levelList = GameController.GetLevelList();
 		CreateEpisodePages(1, episodeItemsPerPage, levelList.GetNumEpisodes(), 1.2f, new Rect(0, 0, Screen.width, Screen.height));
 	}
 	
@@ -79,17 +79,17 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
         {
             return;
         }
-		if (ElveVan.liteVersion && level != 0)
+		if (GameController.liteVersion && level != 0)
 		{            
             socialHUD.DisplayNotification("Galaxy available in full version!");
 			return;
 		}
 		
 		// set path
-        ElveVan.GetLevelList().currentPath = level;
+        GameController.GetLevelList().currentPath = level;
 		
 		if (fadeOut == true) return;
-		ElveVan.PlayClick();
+		GameController.PlayClick();
 		selectedPath = level;
 		fadeOut = true;
 	}
@@ -104,10 +104,10 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
         }
         
 		fadeOut = true;
-		ElveVan.PlayClick();
+		GameController.PlayClick();
 		backToMain = true;
 		
-		ElveVan.GetLevelList().currentPath = currentPage * episodeItemsPerPage;
+		GameController.GetLevelList().currentPath = currentPage * episodeItemsPerPage;
 	}
 	
     /// <summary>
@@ -170,7 +170,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
     /// </returns>
 	protected override bool GetEnabled(int index)
 	{
-        if (ElveVan.unlocked)
+        if (GameController.unlocked)
         {
             return true;
         }
@@ -181,7 +181,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
             return true;
         }
 
-        LevelList levelList = ElveVan.GetLevelList();
+        LevelList levelList = GameController.GetLevelList();
 
         // determine previous episode index
         int previousEpisodeIndex = index - 1;
@@ -223,13 +223,13 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
 		{			
 			if (backToMain)
 			{
-                ElveVan.ActivateMenu(ElveVan.TargetMenu.Main);
+                GameController.ActivateMenu(GameController.TargetMenu.Main);
                 MenuMover.menuDirection = MenuMover.MenuDirection.toMain;
 			}
 			else
 			{
-				ElveVan.GetLevelList().currentPath = selectedPath;
-                ElveVan.ActivateMenu(ElveVan.TargetMenu.Levels);
+				GameController.GetLevelList().currentPath = selectedPath;
+                GameController.ActivateMenu(GameController.TargetMenu.Levels);
                 MenuMover.menuDirection = MenuMover.MenuDirection.toLevel;
 			}
 		}
@@ -375,7 +375,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
             // Select
             if (Input.GetKeyUp("joystick button 0")) // A
             {
-                ElveVan.PlayClick();
+                GameController.PlayClick();
 
                 if (x_backButtonOpen)
                 {
@@ -392,7 +392,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
             // Back
             if (Input.GetKeyUp("joystick button 3")) // Y
             {
-                ElveVan.PlayClick();
+                GameController.PlayClick();
                 BackButtonPressed();
             }
             #endregion

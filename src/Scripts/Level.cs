@@ -34,7 +34,7 @@ public class Level : MonoBehaviour
 		}
 		// hack, this should happen only when we want and we are sure the level
 		// list is available
-		if (ElveVan.GetLevelList() == null )
+		if (GameController.GetLevelList() == null )
 			transform.localScale = originalScale;
     }
 

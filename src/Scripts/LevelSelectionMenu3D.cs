@@ -37,20 +37,20 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 
 
 	protected override void AwakeMenu() {
-		ElveVan.GetSocialHUD().HideButtons();
+		GameController.GetSocialHUD().HideButtons();
 	
-		menuType = ElveVan.TargetMenu.Levels;
+		menuType = GameController.TargetMenu.Levels;
 		// This menu can skip a level
 		canSkipLevel = true;
 		
 		// Start menu is enabled in the beginning (ep. selection)
-		enabled = ElveVan.targetMenu == ElveVan.TargetMenu.Levels;
+		enabled = GameController.targetMenu == GameController.TargetMenu.Levels;
 		
 		backToEpisodes = false;
 		
 		// Found levellist, if not found pull in (should be found on AndroidGlobal)
 		if (!levelList) {
-			levelList = ElveVan.GetLevelList();
+			levelList = GameController.GetLevelList();
 			if (!levelList) {
 				Debug.LogError("No levellist!");
 			}
@@ -76,7 +76,7 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 	
 		// Add buttons the layout
 		if (!menuItemsCreated) {
-			ElveVan.AddMenuObjectList(startMenuItems);
+			GameController.AddMenuObjectList(startMenuItems);
 			menuItemsCreated = true;
 		}	
 		
@@ -135,7 +135,7 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 	
 	// Called when back button is pressed
 	protected override void BackButtonPressed() {
-		ElveVan.PlayClick();
+		GameController.PlayClick();
 		fadeOut = true;
 		backToEpisodes = true;
 		backButtonObject.transform.localScale = Vector3.zero;		// Set it to zero in touch - wont be otherwise
@@ -148,7 +148,7 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 			return;		// wait currents to complete
 		}
 		
-		ElveVan.PlayClick();
+		GameController.PlayClick();
 		selectedLevel = id;
 		fadeOut = true;
 		
@@ -172,7 +172,7 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 	}
 	protected override string GetGridItemDebugText(int index) {
 		// Do not reveal on Lite
-		if (!ElveVan.unlocked) {
+		if (!GameController.unlocked) {
 			return string.Empty;
 		}
 		
@@ -189,7 +189,7 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 	}
 	protected override bool GetEnabled(int index) {
 		// Lite
-		if (ElveVan.unlocked) {
+		if (GameController.unlocked) {
 			return true;
 		}
 
@@ -243,7 +243,7 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 		if (fadeOut) {
 			// Handle fadeout
 			if (backToEpisodes) {
-				ElveVan.ActivateMenu(ElveVan.TargetMenu.Episodes);
+				GameController.ActivateMenu(GameController.TargetMenu.Episodes);
 				MenuMover.menuDirection = MenuMover.MenuDirection.toEpisode;
 			} else {
 				if (levelList) {
@@ -330,7 +330,7 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 			
 			// Button a for hit
 			if (Input.GetKeyUp("joystick button 0")) {
-				ElveVan.PlayClick();
+				GameController.PlayClick();
 				
 				if (x_backButtonOpen) {
 					ResetSelectedScale();
@@ -350,7 +350,7 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 			
 			// Button back
 			if (Input.GetKeyUp("joystick button 3")) {
-				ElveVan.PlayClick();
+				GameController.PlayClick();
 				BackButtonPressed();
 				
 			}
@@ -473,8 +473,8 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 		
 		if (levelList) {
 			// Remove pooled objects and clear list(no more dupes)
-			ElveVan.ClearMenuObjectPool();
-			ElveVan.ClearMenuBlipObjectPool();
+			GameController.ClearMenuObjectPool();
+			GameController.ClearMenuBlipObjectPool();
 			
 			// Hide episodes
 			for (int i = 0; i < LCSlidingMenuBase3D.episodeIcons.Count; i++) {

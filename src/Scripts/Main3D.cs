@@ -37,18 +37,18 @@ public class Main3D : MonoBehaviour {
 
 	void Start() {
 		// Load level for
-		ElveVan.InitializeMenu(ElveVan.targetMenu);
+		GameController.InitializeMenu(GameController.targetMenu);
 
 		// Remove unwanted android etc
 		if (exitButtonAndroid != null) {
-			if (ElveVan.liteVersion || Application.platform != RuntimePlatform.Android) {
+			if (GameController.liteVersion || Application.platform != RuntimePlatform.Android) {
 				Destroy(exitButtonAndroid);
 				exitButtonAndroid = null;
 			}
 		}
 		
 		// POS HACK
-		levelList = ElveVan.GetLevelList();
+		levelList = GameController.GetLevelList();
 		if (!levelList) {
 			Debug.LogError("Android levellist not found!");
 		}
@@ -96,9 +96,9 @@ public class Main3D : MonoBehaviour {
 		
 		useGUILayout = false;
 		skin = Resources.Load("DefaultSkin") as GUISkin;
-		TALDEVIO.AdjustFontSize(skin);
+		GUIHelper.AdjustFontSize(skin);
 		
-		ElveVan.GetSocialHUD().InitializeHUD(true, "Started playing AstroComet");
+		GameController.GetSocialHUD().InitializeHUD(true, "Started playing AstroComet");
 	}
 		
 	void Update() {
@@ -168,15 +168,15 @@ public class Main3D : MonoBehaviour {
 	}
 	
 	private void LoadEpisodeSelectionScreen() {
-		ElveVan.ActivateMenu(ElveVan.TargetMenu.Episodes);
+		GameController.ActivateMenu(GameController.TargetMenu.Episodes);
 	}
 	
 	private void LoadCreditsScreen() {
-		ElveVan.ActivateMenu(ElveVan.TargetMenu.Credits);
+		GameController.ActivateMenu(GameController.TargetMenu.Credits);
 	}
 	
 	private void LoadSettingsScreen() {
-		ElveVan.ActivateMenu(ElveVan.TargetMenu.Settings);
+		GameController.ActivateMenu(GameController.TargetMenu.Settings);
 	}
 	
 	private void CheckButtonsPress(Vector2 input) 
@@ -191,28 +191,28 @@ public class Main3D : MonoBehaviour {
 			GameObject hitGo = hit.collider.gameObject;
 				
 			if (hitGo == episodeMenuButton) {
-				ElveVan.PlayClick();
+				GameController.PlayClick();
 				MenuMover.menuDirection = MenuMover.MenuDirection.toEpisode;
 				fadeOut = true;
 			} else if (hitGo == creditsButton) {
-				ElveVan.PlayClick();
+				GameController.PlayClick();
 				credits = true;
 				MenuMover.menuDirection = MenuMover.MenuDirection.toCredits;
 				fadeOut = true;
 			} else if (hitGo == settingsButton) {
-				ElveVan.PlayClick();
+				GameController.PlayClick();
 				settings = true;
 				MenuMover.menuDirection = MenuMover.MenuDirection.toSettings;
 				fadeOut = true;				
 			} else if (hitGo == exitButtonAndroid) {
-				ElveVan.PlayClick();
+				GameController.PlayClick();
 				RequestQuitApplication();
 			}
 		}
 	}
 	
 	void OnGUI() {
-		if (!ElveVan.liteVersion || EulaGUI.showEula) return;
+		if (!GameController.liteVersion || EulaGUI.showEula) return;
 		
 		// Buy button (Graintiy animation)
 		if (GUI.Button(new Rect(Screen.width*buyFullX, Screen.height*buyFullY, Screen.width*buyFullSizeX, Screen.height*buyFullSizeY), string.Empty, skin.GetStyle("BuyFullButton"))) {		
@@ -292,7 +292,7 @@ public class Main3D : MonoBehaviour {
 			}
 			// Button a for hit
 			if (Input.GetKeyUp("joystick button 0")) {
-				ElveVan.PlayClick();
+				GameController.PlayClick();
 				switch(x_selectedItem) {
 					case 0:
 						MenuMover.menuDirection = MenuMover.MenuDirection.toEpisode;

@@ -19,14 +19,14 @@ public class MeteorSpawner : MonoBehaviour
 
     void Start()
     {
-        ElveVan.LevelStart+= StartLevel;
-        if (!ElveVan.GetLevelList())
+        GameController.LevelStart+= StartLevel;
+        if (!GameController.GetLevelList())
             Invoke("StartLevel", 2);
     }
 
     void OnDestroy()
     {
-        ElveVan.LevelStart -= StartLevel;
+        GameController.LevelStart -= StartLevel;
     }
 
     void StartLevel()

@@ -55,7 +55,7 @@ public class PauseMenu : MonoBehaviour
 
         menuPosY = 0.5f * Screen.height - menuButtonSize / 2f;
         titlePosY = 0.03f * Screen.height;
-        levelList = ElveVan.GetLevelList();
+        levelList = GameController.GetLevelList();
         if (levelList)
         levelName = levelList.GetCurrentLevelName();
         HidePauseMenuHandler();
@@ -111,15 +111,15 @@ public class PauseMenu : MonoBehaviour
             }
             Color old = GUI.color;
             GUI.color = Color.white;
-            TALDEVIO.AdjustHugeFont(GUI.skin);
+            GUIHelper.AdjustHugeFont(GUI.skin);
 
-            Vector2 levelNameSize = TALDEVIO.CalculateLabelSize(levelName);
+            Vector2 levelNameSize = GUIHelper.CalculateLabelSize(levelName);
             levelNameRect = new Rect(Screen.width/2 - levelNameSize.x / 2f, titlePosY, levelNameSize.x, levelNameSize.y);
-            TALDEVIO.drawBlackTextOutLinesForLabel(levelName, levelNameRect);
+            GUIHelper.drawBlackTextOutLinesForLabel(levelName, levelNameRect);
             GUI.Label(levelNameRect, levelName);
             GUI.color = old;
 
-            TALDEVIO.AdjustFontSize(GUI.skin);
+            GUIHelper.AdjustFontSize(GUI.skin);
             if (selectedItem == 3 && LevelList.isSlideOpen())
                 buttonScale = selectionScale;
             else
@@ -161,7 +161,7 @@ public class PauseMenu : MonoBehaviour
                 ContinueGame();
             }
 
-            if (ElveVan.debug)
+            if (GameController.debug)
                 if (GUI.Button(new Rect(Screen.width * 0.8f, 0, Screen.width * 0.2f, Screen.height * 0.2f), "skip"))
                 {
                     SendMessage("UnPause");
@@ -189,7 +189,7 @@ public class PauseMenu : MonoBehaviour
 
             if (alpha >= 1f)
             {
-                ElveVan.ActivateMenuInsideGame(ElveVan.TargetMenu.Levels);
+                GameController.ActivateMenuInsideGame(GameController.TargetMenu.Levels);
 
             }
         }
@@ -200,7 +200,7 @@ public class PauseMenu : MonoBehaviour
     #region Buttons / messages
     void RestartGame()
     {
-        ElveVan.PlayClick();
+        GameController.PlayClick();
         pauseMode = Phase.PauseUnavailable;
         HidePauseMenuHandler();
         SendMessage("UnPause");
@@ -212,7 +212,7 @@ public class PauseMenu : MonoBehaviour
 
     void OpenLevelMenu()
     {
-        ElveVan.PlayClick();
+        GameController.PlayClick();
         pauseMode = Phase.PauseUnavailable;
         SendMessage("UnPause");
         fadeOut = true;
@@ -220,7 +220,7 @@ public class PauseMenu : MonoBehaviour
 
     void ToggleMute()
     {
-        ElveVan.PlayClick();
+        GameController.PlayClick();
         if (LCSceneBase.SoundsEnabled)
             SendMessage("DisableSounds");
         else
@@ -328,7 +328,7 @@ public class PauseMenu : MonoBehaviour
 
     void PauseGame()
     {
-        ElveVan.PlayClick();
+        GameController.PlayClick();
         menuVisible = true;
         SendMessage("Pause");
         BroadcastMessage("ShowCloudsHandler");
@@ -340,7 +340,7 @@ public class PauseMenu : MonoBehaviour
 
     void ContinueGame()
     {
-        ElveVan.PlayClick();
+        GameController.PlayClick();
         SendMessage("UnPause");
         SendMessage("ShowHUDHandler");
 

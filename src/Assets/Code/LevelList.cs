@@ -102,7 +102,7 @@ public class LevelList : MonoBehaviour
 		bFirstLevelList = false;
 		
 		//Make sure the GUI font doesn't overflow if our font is too big
-		TALDEVIO.InitFonts();
+		GUIHelper.InitFonts();
 		
 		int currentEpisode = 0;
 		
@@ -121,7 +121,7 @@ public class LevelList : MonoBehaviour
 		//FREE LEVELS EPISODE 1
 		episodes[currentEpisode] = new EpisodeInfo("1. HelloWorld", "CutSceneEpisode1End");
 		List<LevelInfo> currentLevels = episodes[currentEpisode].levels;
-		if(!ElveVan.liteVersion)
+		if(!GameController.liteVersion)
 		{
 			currentLevels.Add(new LevelInfo("e1Ring", SongLibrary.SongID.twinkle));
 			currentLevels.Add(new LevelInfo("e1Circle", SongLibrary.SongID.twinkle));
@@ -285,7 +285,7 @@ public class LevelList : MonoBehaviour
 		#endregion
 		
 		//Make sure that we don't have the same level twice
-		if(!ElveVan.liteVersion)//Lite version has a small number of levels so no need to check there
+		if(!GameController.liteVersion)//Lite version has a small number of levels so no need to check there
 		{
 			List<string> allLevelNames = new List<string>();
 			foreach(EpisodeInfo episode in episodes)
@@ -316,20 +316,20 @@ public class LevelList : MonoBehaviour
 			isSonyXperia = true;
 		}
 		
-		if(ElveVan.liteVersion)
+		if(GameController.liteVersion)
 		{
-			ElveVan.maxSkipped = 5;
+			GameController.maxSkipped = 5;
 			//Activate all levels, even if they are not purchased
-			ElveVan.unlocked = true;
+			GameController.unlocked = true;
 		}
 		
 		useGUILayout = false;
 		
 		skin = Resources.Load("DefaultSkin") as GUISkin;
-		TALDEVIO.AdjustFontSize(skin);
-		font = TALDEVIO.FetchFont();
+		GUIHelper.AdjustFontSize(skin);
+		font = GUIHelper.FetchFont();
 		
-		TALDEVIO.AdjustFontSize(skin);
+		GUIHelper.AdjustFontSize(skin);
 		
 		if(isSonyXperia)
 		{
@@ -443,9 +443,9 @@ public class LevelList : MonoBehaviour
 		//Make sure the GUI font doesn't overflow if our font is too big
 		if(font != null)
 		{
-			TALDEVIO.AdjustFontSize(skin);
+			GUIHelper.AdjustFontSize(skin);
 		}
-		skin.font = TALDEVIO.FetchFont();
+		skin.font = GUIHelper.FetchFont();
 		
 		float boxHeight = Screen.height * 0.4f;
 		float boxWidth = Screen.width * 0.6f;
@@ -463,7 +463,7 @@ public class LevelList : MonoBehaviour
 		//Increase the font on the selected button
 		if(!exitButtonSelected && isSlideOpen())
 		{
-			TALDEVIO.AdjustHugeFont(skin);
+			GUIHelper.AdjustHugeFont(skin);
 		}
 		
 		Rect buttonRect1 = new Rect(dialogRect.x+padding, dialogRect.yMax - padding*0.5f - buttonHeight,
@@ -477,10 +477,10 @@ public class LevelList : MonoBehaviour
 		}
 		
 		//Even if the size was adjusted, reset it
-		TALDEVIO.AdjustFontSize(skin);
+		GUIHelper.AdjustFontSize(skin);
 		if(exitButtonSelected && isSlideOpen())
 		{
-			TALDEVIO.AdjustHugeFont(skin);
+			GUIHelper.AdjustHugeFont(skin);
 		}		
 		if (GUI.Button(buttonRect2,"Yes", skin.GetStyle("ConfirmButton")))
 		{
@@ -488,8 +488,8 @@ public class LevelList : MonoBehaviour
 		}
 		
 		//Even if the size was adjusted, reset it
-		TALDEVIO.AdjustFontSize(skin);
-		Vector2 size = TALDEVIO.CalculateLabelSize(message);
+		GUIHelper.AdjustFontSize(skin);
+		Vector2 size = GUIHelper.CalculateLabelSize(message);
 		GUI.Label(new Rect(dialogRect.x+dialogRect.width/2f - size.x/2f, dialogRect.y + (buttonRect2.yMin-dialogRect.yMin)/2f - size.y/2f, size.x, size.y), message);
 		
 		
@@ -575,7 +575,7 @@ public class LevelList : MonoBehaviour
 	//Jump straight to the next episode (for debugging)
 	public bool GotoNextEpisode()
 	{
-		if(currentPath+1 < episodes.Length && !ElveVan.liteVersion)
+		if(currentPath+1 < episodes.Length && !GameController.liteVersion)
 		{
 			currentPath++;
 			return true;
@@ -660,7 +660,7 @@ public class LevelList : MonoBehaviour
 			newLevelSong = currentLevels[currentLevel].levelSong;
 			
 			SetPrevLevelIndex(currentPath, currentLevel);
-			ElveVan.NewRules();
+			GameController.NewRules();
 			
 			Debug.Log(newLevelName);
 		}
@@ -692,7 +692,7 @@ public class LevelList : MonoBehaviour
 		AsyncOperation async = Application.LoadLevelAdditiveAsync(newLevelName);
 		yield return async;
 		yield return null;
-		if(audio && ElveVan.useAmbientSound)
+		if(audio && GameController.useAmbientSound)
 		{
 			audio.Play();
 		}
@@ -738,7 +738,7 @@ public class LevelList : MonoBehaviour
 		else
 		{
 			Debug.LogError("level not found");
-			ElveVan.ActivateMenuInsideGame(ElveVan.TargetMenu.Episodes);
+			GameController.ActivateMenuInsideGame(GameController.TargetMenu.Episodes);
 		}
 	}
 

@@ -6,7 +6,7 @@ public class AudioMenu : MonoBehaviour {
 	private bool fadeIn = true;
 	
 	private void OnEnable() {
-		ElveVan.GetSocialHUD().HideButtons();
+		GameController.GetSocialHUD().HideButtons();
 		
 		fadeIn = true;
 		alpha = 0;
@@ -15,8 +15,8 @@ public class AudioMenu : MonoBehaviour {
 		
 		skin = Resources.Load("DefaultSkin") as GUISkin;
 		
-		TALDEVIO.AdjustFontSize(skin);
-		font = TALDEVIO.FetchFont();
+		GUIHelper.AdjustFontSize(skin);
+		font = GUIHelper.FetchFont();
 		
 		if (LCSceneBase.SoundsEnabled) {
 			muteStyle = skin.GetStyle("MuteButton");
@@ -123,7 +123,7 @@ public class AudioMenu : MonoBehaviour {
 		
 		// check if fade complete
 		if (alpha <= 0) {
-			ElveVan.ActivateMenu(ElveVan.TargetMenu.Main);
+			GameController.ActivateMenu(GameController.TargetMenu.Main);
 			enabled = false;
 		}
 	}
@@ -141,7 +141,7 @@ public class AudioMenu : MonoBehaviour {
 			
 			Font oldFont = GUI.skin.font;
 			
-			TALDEVIO.AdjustFontSize(GUI.skin);
+			GUIHelper.AdjustFontSize(GUI.skin);
 
 			if (LCSceneBase.SoundsEnabled) {
 				muteStyle = skin.GetStyle("MuteButton");
@@ -165,11 +165,11 @@ public class AudioMenu : MonoBehaviour {
 			float height = 0.15f * Screen.width;
 			
 			if (selectedItem == 1 && LevelList.isSlideOpen()) {
-				TALDEVIO.AdjustMediumFont(GUI.skin);
+				GUIHelper.AdjustMediumFont(GUI.skin);
 				buttonScale = selectionScale;
 			}
 			else {
-				TALDEVIO.AdjustFontSize(GUI.skin);
+				GUIHelper.AdjustFontSize(GUI.skin);
 				buttonScale = 1.0f;
 			}
 			
@@ -199,8 +199,8 @@ public class AudioMenu : MonoBehaviour {
 			Color temp = GUI.contentColor;
 			GUI.contentColor = Color.black;
 			
-			if (font != null) TALDEVIO.AdjustFontSize(skin);
-			skin.font = TALDEVIO.FetchFont();
+			if (font != null) GUIHelper.AdjustFontSize(skin);
+			skin.font = GUIHelper.FetchFont();
 			
 			float dialogHeight = Screen.height * 0.4f;
 			float dialogWidth = Screen.width * 0.6f;
@@ -213,7 +213,7 @@ public class AudioMenu : MonoBehaviour {
 			float buttonWidth = dialogRect.width * 0.5f - buttonPadding * 1.5f;
 			
 			if (!yesButtonSelected && LevelList.isSlideOpen()) {
-				TALDEVIO.AdjustHugeFont(skin);
+				GUIHelper.AdjustHugeFont(skin);
 			}
 			
 			Rect btn1Rect = new Rect(dialogRect.x + buttonPadding, dialogRect.yMax - buttonPadding * 0.5f - buttonHeight, buttonWidth, buttonHeight);
@@ -222,10 +222,10 @@ public class AudioMenu : MonoBehaviour {
 				state = State.Menu;
 			}
 			
-			TALDEVIO.AdjustFontSize(skin);
+			GUIHelper.AdjustFontSize(skin);
 			
 			if (yesButtonSelected && LevelList.isSlideOpen()) {
-				TALDEVIO.AdjustHugeFont(skin);
+				GUIHelper.AdjustHugeFont(skin);
 			}
 			
 			if (GUI.Button(btn2Rect, "Yes", skin.GetStyle("ConfirmButton"))) {
@@ -233,9 +233,9 @@ public class AudioMenu : MonoBehaviour {
 				state = State.Menu;
 			}
 			
-			TALDEVIO.AdjustFontSize(skin);
+			GUIHelper.AdjustFontSize(skin);
 			
-			Vector2 messageSize = TALDEVIO.CalculateLabelSize(confirmMessage);
+			Vector2 messageSize = GUIHelper.CalculateLabelSize(confirmMessage);
 			
 			GUI.Label(new Rect(dialogRect.x + dialogRect.width * 0.5f - messageSize.x * 0.5f, dialogRect.y + ((btn2Rect.yMin - dialogRect.yMin) * 0.5f) - messageSize.y * 0.5f, messageSize.x, messageSize.y), confirmMessage);
 			
@@ -256,7 +256,7 @@ public class AudioMenu : MonoBehaviour {
 	}
 	
 	private void ToggleSounds() {
-		ElveVan.PlayClick();
+		GameController.PlayClick();
 		
 		if (LCSceneBase.SoundsEnabled) {
 			Camera.main.SendMessage("DisableSounds");
@@ -267,12 +267,12 @@ public class AudioMenu : MonoBehaviour {
 	}
 	
 	private void ConfirmClearData() {
-		ElveVan.PlayClick();
+		GameController.PlayClick();
 		state = State.ConfirmClearData;
 	}
 	
 	private void BackToMainMenu() {
-		ElveVan.PlayClick();
+		GameController.PlayClick();
 		alpha = 1.0f;
 		MenuMover.menuDirection = MenuMover.MenuDirection.toMain;
 	}

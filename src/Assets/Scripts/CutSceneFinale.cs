@@ -140,7 +140,7 @@ public class CutSceneFinale : MonoBehaviour {
       if (textPlane) textPlane.renderer.enabled = false;
       MenuMover.menuDirection = MenuMover.MenuDirection.posOK;
       fadeStarted = true;
-      LevelList level = ElveVan.GetLevelList();
+      LevelList level = GameController.GetLevelList();
       level.ChangeLevelTo(currentPath, selectedLevel, false);
     }
 

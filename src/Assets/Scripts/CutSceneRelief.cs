@@ -98,7 +98,7 @@ public class CutSceneRelief : MonoBehaviour {
       index--;
     }
     camPosList[0].transform.position = Camera.main.transform.position;
-    socialHUD = ElveVan.GetSocialHUD();
+    socialHUD = GameController.GetSocialHUD();
   }
 
   void Update()
@@ -155,7 +155,7 @@ public class CutSceneRelief : MonoBehaviour {
     }
     if (!socialHUDActivated) {
       if (cameraLerpPos > 0.997f || (targetCamera >= camPosList.Count - 1 && smooth >= 1f)) {
-        ElveVan.GetSocialHUD().InitializeHUD(true, "Completed the final galaxy in AstroComet!");
+        GameController.GetSocialHUD().InitializeHUD(true, "Completed the final galaxy in AstroComet!");
         socialHUDActivated = true;
       }
     }
@@ -196,7 +196,7 @@ public class CutSceneRelief : MonoBehaviour {
       {
         alpha += SCREEN_FADE_SPEED * Time.deltaTime;
         if (alpha >= 1f) {
-          ElveVan.ActivateMenuInsideGame(ElveVan.TargetMenu.Episodes);
+          GameController.ActivateMenuInsideGame(GameController.TargetMenu.Episodes);
           MenuMover.menuDirection = MenuMover.MenuDirection.toEpisode;
         }
       }
@@ -215,7 +215,7 @@ public class CutSceneRelief : MonoBehaviour {
       if (targetCamera >= camPosList.Count || cameraLerpPos > 0.997f) {
         GUI.color = Color.white;
         if (GUI.Button(new Rect(Screen.width - menuButtonSize * 1.1f, Screen.height - menuButtonSize * 1.1f, menuButtonSize, menuButtonSize), string.Empty, skin.GetStyle("StartButton"))) {
-          ElveVan.PlayClick();
+          GameController.PlayClick();
           GameObject worm = GameObject.FindWithTag("WormHole");
           if (worm) Destroy(worm);
           phase = Phase.FadeOut;
@@ -225,7 +225,7 @@ public class CutSceneRelief : MonoBehaviour {
 
         if (LevelList.isSonyXperia) {
           if (Input.GetKey("joystick button 0")) {
-            ElveVan.PlayClick();
+            GameController.PlayClick();
             GameObject worm = GameObject.FindWithTag("WormHole");
             if (worm) Destroy(worm);
             phase = Phase.FadeOut;

@@ -46,9 +46,9 @@ public class EulaGUI : MonoBehaviour
       if (DataStorage.GetInt("eula") != eulaVersion) {
         useGUILayout = false;
         skin = Resources.Load("DefaultSkin") as GUISkin;
-        TALDEVIO.AdjustFontSize(skin);
-        font = TALDEVIO.FetchFont();
-        TALDEVIO.AdjustFontSize(skin);
+        GUIHelper.AdjustFontSize(skin);
+        font = GUIHelper.FetchFont();
+        GUIHelper.AdjustFontSize(skin);
         showEula = true;
       }
       Invoke("StartAutoScroll", 1f);
@@ -64,7 +64,7 @@ public class EulaGUI : MonoBehaviour
     GUI.skin = skin;
     Font originalGUIFont = GUI.skin.font;
     if (font != null) {
-      TALDEVIO.AdjustFontSize(skin);
+      GUIHelper.AdjustFontSize(skin);
     }
     DrawEULA();
     
@@ -78,7 +78,7 @@ public class EulaGUI : MonoBehaviour
     eulaScrollAreaHeight = Screen.height * 0.75f;
     eulaAreaWidth = eulaScrollAreaWidth * 0.95f;
 
-    skin.font = TALDEVIO.FetchFont();
+    skin.font = GUIHelper.FetchFont();
 
     eulaTextSize = skin.GetStyle("EULA").CalcHeight(new GUIContent(eulaText.text), eulaAreaWidth) + 100f;
     

@@ -79,7 +79,7 @@ public class LevelCompleteMenu : MonoBehaviour
 		useGUILayout = false;
 		
 		skin = Resources.Load("DefaultSkin") as GUISkin;
-		TALDEVIO.AdjustFontSize(skin);
+		GUIHelper.AdjustFontSize(skin);
 
 		menuButtonSize = 0.2f * Screen.width;
 		menuButtonMargin = 0.05f * Screen.width;
@@ -93,7 +93,7 @@ public class LevelCompleteMenu : MonoBehaviour
 		starFullIcon = Resources.Load("Textures/star_full") as Texture2D;
 		starEmptyIcon = Resources.Load("Textures/star_empty") as Texture2D;
 		
-		levelList = ElveVan.GetLevelList();
+		levelList = GameController.GetLevelList();
 		
 		starSize = Screen.height * 0.15f;
 		starSizeOrig = starSize;
@@ -243,15 +243,15 @@ public class LevelCompleteMenu : MonoBehaviour
 			if(levelList)
 			{
 				GUI.color = Color.white;
-				TALDEVIO.AdjustHugeFont(GUI.skin);
+				GUIHelper.AdjustHugeFont(GUI.skin);
 				string labelText = levelList.GetCurrentLevelName() + " complete!";
-				Vector2 labelSize = TALDEVIO.CalculateLabelSize(labelText);
+				Vector2 labelSize = GUIHelper.CalculateLabelSize(labelText);
 				Rect text1Pos = new Rect(
 					(Screen.width / 2f) - (labelSize.x / 2), 
 					titlePosY,
 					labelSize.x,
 					labelSize.y);
-				TALDEVIO.drawBlackTextOutLinesForLabel(labelText, text1Pos);
+				GUIHelper.drawBlackTextOutLinesForLabel(labelText, text1Pos);
 				GUI.Label(text1Pos, labelText);
 				
 				string text2 = string.Empty;
@@ -292,14 +292,14 @@ public class LevelCompleteMenu : MonoBehaviour
 				{
 					newRecordFadeAlpha += 2.0f * Time.deltaTime;
 					GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, Mathf.Clamp01(newRecordFadeAlpha));
-					labelSize = TALDEVIO.CalculateLabelSize(text2);
+					labelSize = GUIHelper.CalculateLabelSize(text2);
 					text2Pos = new Rect(
 						(Screen.width / 2f) - (labelSize.x / 2), 
 						labelPosY + labelMargin * 1.5f,
 						labelSize.x,
 						labelSize.y);
 					
-					TALDEVIO.drawBlackTextOutLinesForLabel(text2, text2Pos);
+					GUIHelper.drawBlackTextOutLinesForLabel(text2, text2Pos);
 					GUI.Label(text2Pos, text2);
 				}
 				else
@@ -307,14 +307,14 @@ public class LevelCompleteMenu : MonoBehaviour
 					newRecordFadeAlpha += 2.0f * Time.deltaTime;
 					GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, Mathf.Clamp01(newRecordFadeAlpha));
 					string bouncesString = Ball.HitCount.ToString(CultureInfo.InvariantCulture) + " bounces";
-					labelSize = TALDEVIO.CalculateLabelSize(bouncesString);
+					labelSize = GUIHelper.CalculateLabelSize(bouncesString);
 					text2Pos = new Rect(
 						(Screen.width / 2f) - (labelSize.x / 2), 
 						labelPosY + labelMargin * 1.5f,
 						labelSize.x,
 						labelSize.y);
 					
-					TALDEVIO.drawBlackTextOutLinesForLabel(bouncesString, text2Pos);
+					GUIHelper.drawBlackTextOutLinesForLabel(bouncesString, text2Pos);
 					GUI.Label(text2Pos, bouncesString);
 				}
 				
@@ -418,9 +418,9 @@ public class LevelCompleteMenu : MonoBehaviour
 		{
 			GUI.color = Color.white;
 			
-			TALDEVIO.AdjustHugeFont(GUI.skin);
+			GUIHelper.AdjustHugeFont(GUI.skin);
 			string name = levelList.GetCurrentLevelName() + " failed";
-			Vector2 labelSize = TALDEVIO.CalculateLabelSize(name);
+			Vector2 labelSize = GUIHelper.CalculateLabelSize(name);
 			Rect nameLabelRect = new Rect
 				(
 					(Screen.width / 2f) - (labelSize.x / 2), 
@@ -429,7 +429,7 @@ public class LevelCompleteMenu : MonoBehaviour
 					labelSize.y
 				);
 						
-			TALDEVIO.drawBlackTextOutLinesForLabel(name, nameLabelRect);
+			GUIHelper.drawBlackTextOutLinesForLabel(name, nameLabelRect);
 			GUI.Label(nameLabelRect, name);
 			
 			if(state == State.FailedWithButtons)
@@ -461,15 +461,15 @@ public class LevelCompleteMenu : MonoBehaviour
 				{
 					SkipLevel();
 				}
-				int skipsLeft = ElveVan.maxSkipped - skippedLevels;
+				int skipsLeft = GameController.maxSkipped - skippedLevels;
 				
-				TALDEVIO.AdjustFontSize(GUI.skin);
+				GUIHelper.AdjustFontSize(GUI.skin);
 				if(skipMessage == null)
 				{
 					skipMessage = skipsLeft + " skip" + ((skipsLeft == 1) ? string.Empty : "s") + " left";
 				}
 				
-				Vector2 nameLabelSize = TALDEVIO.CalculateLabelSize(skipMessage);
+				Vector2 nameLabelSize = GUIHelper.CalculateLabelSize(skipMessage);
 				Rect skipLabelRect = new Rect
 					(
 						(Screen.width / 2f) - (menuButtonSize) - (menuButtonMargin) - (nameLabelSize.x / 2), 
@@ -564,7 +564,7 @@ public class LevelCompleteMenu : MonoBehaviour
 			
 			if(fadeAlpha == 1)
 			{
-				ElveVan.ActivateMenuInsideGame(ElveVan.TargetMenu.Levels);
+				GameController.ActivateMenuInsideGame(GameController.TargetMenu.Levels);
 			}
 		}
 	}
@@ -573,7 +573,7 @@ public class LevelCompleteMenu : MonoBehaviour
 	{
 		CancelInvoke("ChangeText");
 		
-		ElveVan.PlayClick();
+		GameController.PlayClick();
 		
 		SendMessage("HideHUDHandler");
 		
@@ -591,7 +591,7 @@ public class LevelCompleteMenu : MonoBehaviour
 		CancelInvoke("ChangeText");
 		Ball.destroyBalls(false);
 		
-		ElveVan.PlayClick();
+		GameController.PlayClick();
 		
 		RestartLevel();
 		state = State.Hidden;
@@ -608,7 +608,7 @@ public class LevelCompleteMenu : MonoBehaviour
 	
 	void HandleRestartAfterFail()
 	{
-		ElveVan.PlayClick();
+		GameController.PlayClick();
 		
 		RestartLevel();
 		state = State.Hidden;
@@ -621,7 +621,7 @@ public class LevelCompleteMenu : MonoBehaviour
 		CancelInvoke("ChangeText");
 		Ball.destroyBalls(false);
 		
-		ElveVan.PlayClick();
+		GameController.PlayClick();
 		
 		SendMessage("HideHUDHandler");
 		SendMessage("UnPause");
@@ -644,7 +644,7 @@ public class LevelCompleteMenu : MonoBehaviour
 	{
 		if(levelList.currentLevel != 14)
 		{
-			ElveVan.PlayClick();
+			GameController.PlayClick();
 			
 			SendMessage("HideHUDHandler");
 			
@@ -658,7 +658,7 @@ public class LevelCompleteMenu : MonoBehaviour
 				
 				levelList.ChangeNextLevel();
 			}
-			else if(skippedLevels < ElveVan.maxSkipped && !DataStorage.IsLevelSkipped(levelList.currentPath, levelList.currentLevel))
+			else if(skippedLevels < GameController.maxSkipped && !DataStorage.IsLevelSkipped(levelList.currentPath, levelList.currentLevel))
 			{
 				DataStorage.AddLevelSkip(levelList.currentPath, levelList.currentLevel);
 				DataStorage.AddLevelValue(levelList.currentPath, levelList.currentLevel, 0);
@@ -718,16 +718,16 @@ public class LevelCompleteMenu : MonoBehaviour
 	
 	void ShowLevelCompleteMenu()
 	{
-		if((bool)ElveVan.GetLevelList())
+		if((bool)GameController.GetLevelList())
 		{
-			ElveVan.GetLevelList().audio.Stop ();
+			GameController.GetLevelList().audio.Stop ();
 		}
 		
 		BroadcastMessage("ShowCloudsHandler");
 	
 		SendMessage("HidePauseMenuHandler");
 		
-		GameRules scriptGR = ElveVan.GetGameRules();
+		GameRules scriptGR = GameController.GetGameRules();
 		if(scriptGR)
 		{
 			stars = scriptGR.LevelStars;
@@ -764,7 +764,7 @@ public class LevelCompleteMenu : MonoBehaviour
 		
 		state = State.FadeToFailed;
 		
-		ElveVan.PlayAudio(levelList.menuFailedClips[Random.Range(0, levelList.menuFailedClips.Length)]);
+		GameController.PlayAudio(levelList.menuFailedClips[Random.Range(0, levelList.menuFailedClips.Length)]);
 	}
 	
 	public void IncreaseVisibleStars()

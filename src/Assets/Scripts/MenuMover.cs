@@ -49,7 +49,7 @@ public class MenuMover : MonoBehaviour {
 		}
 		
 		//start screen cam pos
-		if(ElveVan.targetMenu == ElveVan.TargetMenu.Levels)
+		if(GameController.targetMenu == GameController.TargetMenu.Levels)
 		{
 			mainCamObject.transform.position = new Vector3(-10, -30, 50);
 			menuDirection = MenuDirection.toLevel;
@@ -59,7 +59,7 @@ public class MenuMover : MonoBehaviour {
 				bgLight.intensity = 0;
 			}
 		}
-		else if(ElveVan.targetMenu == ElveVan.TargetMenu.Episodes)
+		else if(GameController.targetMenu == GameController.TargetMenu.Episodes)
 		{
 			mainCamObject.transform.position = Vector3.zero;
 			menuDirection = MenuDirection.toEpisode;
@@ -70,7 +70,7 @@ public class MenuMover : MonoBehaviour {
 			}
 		}
 		
-		levelList = ElveVan.GetLevelList();
+		levelList = GameController.GetLevelList();
 	}
 
 	

@@ -32,7 +32,7 @@ public class MenuPage3D : MonoBehaviour {
 				GameObject newItem;
 				
 				if (instantiate) {
-				newItem = ElveVan.GetMenuObject();
+				newItem = GameController.GetMenuObject();
 				
 				if (newItem == null) {
 				newItem = Instantiate(menuObject, pos, Quaternion.identity) as GameObject;
@@ -100,7 +100,7 @@ public class MenuPage3D : MonoBehaviour {
 				if (i >= items) break;
 				
 				GameObject newItem;
-				newItem = ElveVan.GetMenuObject();
+				newItem = GameController.GetMenuObject();
 				
 				if (newItem == null) {
 				newItem = Instantiate(menuObject) as GameObject;
@@ -124,7 +124,7 @@ public class MenuPage3D : MonoBehaviour {
 	public void ClearMenuItems() {
 		if (!useCustomItems) {
 		for (int i = 0; i < menuItems.Count; i++) {
-			ElveVan.AddMenuObject(menuItems[i]);
+			GameController.AddMenuObject(menuItems[i]);
 			
 			GameObject newItem = new GameObject("dummy item");
 			newItem.transform.position = menuItems[i].transform.position;

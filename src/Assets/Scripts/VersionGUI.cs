@@ -8,7 +8,7 @@ public class VersionGUI
 
   public static void DrawGUI()
   {
-    if (ElveVan.debug) {
+    if (GameController.debug) {
       if (Time.timeScale == 0f || (Time.realtimeSinceStartup < 10f && Application.platform != RuntimePlatform.WindowsEditor)) {
         if (!loaded) {
           loaded = true;
@@ -22,7 +22,7 @@ public class VersionGUI
       }
     }
 
-    if (ElveVan.debug) {
+    if (GameController.debug) {
       fpsTimeLeft -= Time.deltaTime;
       fpsAccum += Time.timeScale / Time.deltaTime;
       ++fpsFrames;

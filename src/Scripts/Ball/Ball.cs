@@ -94,7 +94,7 @@ public class Ball : MonoBehaviour
 			audioSources[i].AddComponent("AudioSource");
 		}
 		
-		ElveVan.LevelStart += this.ResetInLevelStart;
+		GameController.LevelStart += this.ResetInLevelStart;
 		addBall(this);
 		
 		baseVelocity = 0.0f;
@@ -134,7 +134,7 @@ public class Ball : MonoBehaviour
 		
 		relativeStartPosition = levelObj.transform.InverseTransformPoint(transform.position);
 		
-		LevelList levelList = ElveVan.GetLevelList();
+		LevelList levelList = GameController.GetLevelList();
 		if(levelList!=null && ! multiBall)
 		{
 			Renderer [] renderers = this.gameObject.GetComponentsInChildren<Renderer>();
@@ -186,7 +186,7 @@ public class Ball : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		ElveVan.LevelStart -= this.ResetInLevelStart;
+		GameController.LevelStart -= this.ResetInLevelStart;
 	}
 	#endregion
 
@@ -269,7 +269,7 @@ public class Ball : MonoBehaviour
 			transform.localRotation = Quaternion.identity;
 			finishStage = 2;
 			
-			GameRules rules = ElveVan.GetGameRules();
+			GameRules rules = GameController.GetGameRules();
 			if(rules)
 			{
 				MeshRenderer ballPlane = gameObject.GetComponentInChildren<MeshRenderer>();
@@ -364,7 +364,7 @@ public class Ball : MonoBehaviour
 	
 	void PlayNextSongSound()
 	{
-		if(ElveVan.usePlaySongSounds && sPlayer)
+		if(GameController.usePlaySongSounds && sPlayer)
 		{
 			audioSources[currentAudioSourceIndex].audio.clip = sPlayer.NextSound();
 			audioSources[currentAudioSourceIndex].audio.Play();
@@ -432,7 +432,7 @@ public class Ball : MonoBehaviour
             }
             else
             {
-			    GameRules rules = ElveVan.GetGameRules();
+			    GameRules rules = GameController.GetGameRules();
 			    if (rules)
 			    {
 				    BaseGoal currentGoal = rules.CurrentGoal;
@@ -491,7 +491,7 @@ public class Ball : MonoBehaviour
 	private void ResetInLevelStart()
     {
 		Invoke("RemoveTrail", 1f);
-		rules = ElveVan.GetGameRules();
+		rules = GameController.GetGameRules();
 		
 		this.gameObject.renderer.enabled = true;
         checkBallPosition = true;

@@ -35,7 +35,7 @@ public class GoalHitAllWalls : BaseGoal {
 			}
 		}
 
-		Ball ball = ElveVan.getBall().GetComponent<Ball>();
+		Ball ball = GameController.getBall().GetComponent<Ball>();
 		if (ball && activeWalls.Count > 0) {
 			if (activeWalls[0] != null && activeWalls[0].GetComponent<Wall>()) {
 				Wall wall = activeWalls[0].GetComponent<Wall>();
@@ -65,7 +65,7 @@ public class GoalHitAllWalls : BaseGoal {
 	private void WallHit(Wall wall, GameObject ball) {
 		bool ok = true;
 		if (ok == true) {
-			GameRules rules = ElveVan.GetGameRules();
+			GameRules rules = GameController.GetGameRules();
 			if (rules) {
 				rules.GoalTargetHit(wall, hitBonus);
 			}

@@ -22,7 +22,7 @@ public class GoalHitAllWallsOrder : BaseGoal {
 			}
 		}
 		
-		Ball ball = ElveVan.getBall().GetComponent<Ball>();
+		Ball ball = GameController.getBall().GetComponent<Ball>();
 		if (ball && activeWalls.Count > 0) {
 			if (activeWalls[0] != null && activeWalls[0].GetComponent<Wall>()) {
 				Wall wall = activeWalls[0].GetComponent<Wall>();
@@ -52,7 +52,7 @@ public class GoalHitAllWallsOrder : BaseGoal {
 	private void WallHit(Wall wall, GameObject ball) {
 		bool ok = true;
 		if (ok == true) {
-			GameRules rules = ElveVan.GetGameRules();
+			GameRules rules = GameController.GetGameRules();
 			if (rules) {
 				rules.GoalTargetHit(wall, hitBonus);
 			}

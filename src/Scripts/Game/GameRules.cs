@@ -55,13 +55,13 @@ public class GameRules : MonoBehaviour {
 		// get all goals
 		goals = new List<GameObject>();
 
-		levelList = ElveVan.GetLevelList ();
+		levelList = GameController.GetLevelList ();
 		if (levelList) {
 			levelPath = levelList.currentPath;
 			levelNumber = levelList.currentLevel;
 
 			// Set GameRules based on level (Designed level overrides here.)
-			if (!ElveVan.liteVersion) {
+			if (!GameController.liteVersion) {
 				//Full version
 				switch (levelPath) {
 				case 0: // Blue Swirl

@@ -26,7 +26,7 @@ public class RotationControls : MonoBehaviour
 			// The first press starts the level
 			if (!levelStarted) {
 				levelStarted = true;
-				GetComponent<ElveVan> ().StartLevel ();
+				GetComponent<GameController> ().StartLevel ();
 			}
 		} else if (dragging && pressHeld ()) {
 			float deltaX = dragDeltaX ();
@@ -43,9 +43,9 @@ public class RotationControls : MonoBehaviour
 	// Turns the level about the vertical axis through the pivot
 	private void TurnLevel (float deltaX)
 	{
-		GameObject level = ElveVan.getLevel ();
+		GameObject level = GameController.getLevel ();
 		if (level) {
-			Vector3 pivot = areaPivot ? areaPivot.position : ElveVan.getPivot ();
+			Vector3 pivot = areaPivot ? areaPivot.position : GameController.getPivot ();
 			level.transform.RotateAround (pivot, Vector3.up, -deltaX / Screen.width * ROTATION_SPEED);
 			Ball.verifyBallPositions ();
 		}

@@ -36,8 +36,8 @@ public class GalaxyCompleteHUD : MonoBehaviour
 		background = new Texture2D (1, 1);
 		background.SetPixel (0, 0, new Color (0f, 0f, 0f, 1f));
 		background.Apply ();
-		ElveVan.GetSocialHUD ().InitializeHUD (true, "Completed " + socialGalaxyID + " in AstroComet");
-		socialHUD = ElveVan.GetSocialHUD ();
+		GameController.GetSocialHUD ().InitializeHUD (true, "Completed " + socialGalaxyID + " in AstroComet");
+		socialHUD = GameController.GetSocialHUD ();
 	}
 	
 	// Update is called once per frame
@@ -71,10 +71,10 @@ public class GalaxyCompleteHUD : MonoBehaviour
 			if (alpha <= 1) {
 				alpha += SCREEN_FADE_SPEED * Time.deltaTime;
 				if (alpha >= 1) {
-					if (ElveVan.GetLevelList ().GotoNextEpisode ()) {
-						ElveVan.GetLevelList ().ChangeLevelTo (ElveVan.GetLevelList ().currentPath, 0, false);
+					if (GameController.GetLevelList ().GotoNextEpisode ()) {
+						GameController.GetLevelList ().ChangeLevelTo (GameController.GetLevelList ().currentPath, 0, false);
 					} else {
-						ElveVan.ActivateMenuInsideGame (ElveVan.TargetMenu.Episodes);
+						GameController.ActivateMenuInsideGame (GameController.TargetMenu.Episodes);
 						MenuMover.menuDirection = MenuMover.MenuDirection.toEpisode;
 					}
 				}
@@ -86,18 +86,18 @@ public class GalaxyCompleteHUD : MonoBehaviour
 			}
 		}
 		
-		TALDEVIO.AdjustHugeFont (GUI.skin);
-		Vector2 size = TALDEVIO.CalculateLabelSize (titleText);
+		GUIHelper.AdjustHugeFont (GUI.skin);
+		Vector2 size = GUIHelper.CalculateLabelSize (titleText);
 		Rect position;
 		position = new Rect (Screen.width * 0.5f - size.x * 0.5f, ((titlePosY / 640.0f) * Screen.height), size.x, size.y);
-		TALDEVIO.drawBlackTextOutLinesForLabel (titleText, position);
+		GUIHelper.drawBlackTextOutLinesForLabel (titleText, position);
 		// Let Unity fill in actual color from style
 		GUI.Label (position, titleText);
 		
-		TALDEVIO.AdjustFontSize (GUI.skin);
-		size = TALDEVIO.CalculateLabelSize (endText);
+		GUIHelper.AdjustFontSize (GUI.skin);
+		size = GUIHelper.CalculateLabelSize (endText);
 		position = new Rect (Screen.width * 0.5f - size.x * 0.5f, Screen.height - size.y - ((endTextPosY / 640.0f) * Screen.height), size.x, size.y);
-		TALDEVIO.drawBlackTextOutLinesForLabel (endText, position);
+		GUIHelper.drawBlackTextOutLinesForLabel (endText, position);
 		// Let Unity fill in actual color from style
 		GUI.Label (position, endText);
 		

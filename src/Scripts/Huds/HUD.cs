@@ -81,7 +81,7 @@ public class HUD : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        ElveVan.LevelStart += LevelStart;
+        GameController.LevelStart += LevelStart;
 
         useGUILayout = false;
         startTime = Time.time;
@@ -89,8 +89,8 @@ public class HUD : MonoBehaviour
         //GUISkin
         skin = Resources.Load("DefaultSkin") as GUISkin;
 
-        font = TALDEVIO.FetchFont();
-        TALDEVIO.AdjustFontSize(skin);
+        font = GUIHelper.FetchFont();
+        GUIHelper.AdjustFontSize(skin);
 
         //progress
         progressTexture = new Texture2D(1, 1);
@@ -170,7 +170,7 @@ public class HUD : MonoBehaviour
 
     void OnDestroy()
     {
-        ElveVan.LevelStart -= LevelStart;
+        GameController.LevelStart -= LevelStart;
     }
 
     public void DrawGUI()
@@ -185,7 +185,7 @@ public class HUD : MonoBehaviour
 
         if (font != null)
         {
-            TALDEVIO.AdjustFontSize(GUI.skin);
+            GUIHelper.AdjustFontSize(GUI.skin);
         }
 
         //label top margin	
@@ -233,7 +233,7 @@ public class HUD : MonoBehaviour
 		// get limits from loaded level
 		if(Camera.main)
 		{
-			gameRules = ElveVan.GetGameRules();
+			gameRules = GameController.GetGameRules();
 			
 			if(gameRules)
 			{
@@ -305,7 +305,7 @@ public class HUD : MonoBehaviour
             GUI.DrawTexture(platinumRect, startInfoPlatinumTexture);
 
             string platinumLabel = targetLimitPlatinum.ToString(CultureInfo.InvariantCulture);
-            labelSize = TALDEVIO.CalculateLabelSize(platinumLabel);
+            labelSize = GUIHelper.CalculateLabelSize(platinumLabel);
             GUI.color = Color.black;
             GUI.Label(new Rect(platinumRect.x - labelSize.x, platinumRect.height / 2 - labelSize.y / 2, labelSize.x, labelSize.y), platinumLabel);
             GUI.color = originalColor;
@@ -319,7 +319,7 @@ public class HUD : MonoBehaviour
 
             GUI.DrawTexture(platinumBestRect, startInfoBestTexture);
 
-            labelSize = TALDEVIO.CalculateLabelSize(bestLabel);
+            labelSize = GUIHelper.CalculateLabelSize(bestLabel);
             GUI.color = Color.black;
             GUI.Label(new Rect(platinumBestRect.x - labelSize.x, platinumBestRect.y + platinumBestRect.height / 2 - labelSize.y / 2, labelSize.x, labelSize.y), bestLabel);
             GUI.color = originalColor;
@@ -333,11 +333,11 @@ public class HUD : MonoBehaviour
             {
                 startCount = gameRules.hitLimit - hitCount - 1;
             }
-            TALDEVIO.AdjustHugeFont(GUI.skin);
+            GUIHelper.AdjustHugeFont(GUI.skin);
 
             //FAIL
             string hugeLabel = startCount.ToString(CultureInfo.InvariantCulture);
-            labelSize = TALDEVIO.CalculateLabelSize(hugeLabel);
+            labelSize = GUIHelper.CalculateLabelSize(hugeLabel);
             GUI.color = Color.black;
             GUI.Label(new Rect(labelMargin * 2, startInfoFailSize / 2 - labelSize.y / 2, labelSize.x, labelSize.y), hugeLabel);
             GUI.color = originalColor;
@@ -352,7 +352,7 @@ public class HUD : MonoBehaviour
 
                 Rect progressBarRect = new Rect(barStart, startInfoFailSize * 0.4f - height / 2, barWidth * barFilledFactor, height);
 
-                if (bounceBarTexture && ElveVan.useDrawHUDBounceBar)
+                if (bounceBarTexture && GameController.useDrawHUDBounceBar)
                 {
                     GUI.BeginGroup(progressBarRect);
                     GUI.DrawTexture(new Rect(0, 0, barWidth, height), bounceBarTexture);
@@ -367,7 +367,7 @@ public class HUD : MonoBehaviour
                 {
                     hitEffect = false;
 
-                    if (effect && ElveVan.useStarLitHUDEffect)
+                    if (effect && GameController.useStarLitHUDEffect)
                     {
                         Instantiate(effect, Camera.main.ScreenToWorldPoint(new Vector3(barStart + barWidth * barFilledFactor, Screen.height - height, Camera.main.nearClipPlane + 2.0f)), Quaternion.identity);
                     }

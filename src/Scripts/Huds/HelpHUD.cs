@@ -28,7 +28,7 @@ public class HelpHUD : MonoBehaviour
 
     private void Start()
     {
-        this.level = ElveVan.getLevel();
+        this.level = GameController.getLevel();
         this.levelStartRotY = this.level.transform.eulerAngles.y;
 
         this.useGUILayout = false;

@@ -47,10 +47,10 @@ public class SocialNetworksHUD : MonoBehaviour
 		}
 		
 		if (Time.time < notificationEndTime) {
-			TALDEVIO.AdjustFontSize (GUI.skin);
-			Vector2 size = TALDEVIO.CalculateLabelSize (notificationText);
+			GUIHelper.AdjustFontSize (GUI.skin);
+			Vector2 size = GUIHelper.CalculateLabelSize (notificationText);
 			Rect position = new Rect (Screen.width * 0.5f - size.x * 0.5f, Screen.height * NOTIFICATION_POS_Y - size.y * 0.5f, size.x, size.y);
-			TALDEVIO.drawBlackTextOutLinesForLabel (notificationText, position);
+			GUIHelper.drawBlackTextOutLinesForLabel (notificationText, position);
 			// Let Unity fill in actual color from style
 			GUI.Label (position, notificationText);
 		}

@@ -137,7 +137,7 @@ public abstract class LCSlidingMenuBase : MonoBehaviour
 
         if (skin == null)
             skin = Resources.Load("DefaultSkin") as GUISkin;
-        TALDEVIO.AdjustFontSize(skin);
+        GUIHelper.AdjustFontSize(skin);
 
         if (font == null)
             font = Resources.Load("Fonts/lt_70002big") as Font;
@@ -571,7 +571,7 @@ public abstract class LCSlidingMenuBase : MonoBehaviour
         if (font != null)
         {
             GUI.skin.font = font;
-            TALDEVIO.AdjustFontSize(GUI.skin);
+            GUIHelper.AdjustFontSize(GUI.skin);
         }
 
         if (currentPageObj != null)

@@ -57,7 +57,7 @@ public abstract class LCSlidingMenuBase3D : MonoBehaviour {
 	public static bool menuBlipItemsCreated = false;
 	
 	#region xperia local vars
-	protected ElveVan.TargetMenu menuType;
+	protected GameController.TargetMenu menuType;
 	public MenuPage3D x_menuItemList;
 	public List<MenuPage3D> x_epItemList;
 	#endregion
@@ -130,7 +130,7 @@ public abstract class LCSlidingMenuBase3D : MonoBehaviour {
 		if(!menuBlipItemsCreated) {
 			for(int i = 0; i < menuBlipItemCreateCount; i++) {
 				EpisodeSelectionMenu3D em = Camera.main.gameObject.GetComponent<EpisodeSelectionMenu3D>();
-				ElveVan.AddBlipObjectList(em.blipIconStartList);
+				GameController.AddBlipObjectList(em.blipIconStartList);
 			}
 			menuBlipItemsCreated = true;
 		}
@@ -144,7 +144,7 @@ public abstract class LCSlidingMenuBase3D : MonoBehaviour {
         if (skin == null) {
             skin = Resources.Load("DefaultSkin") as GUISkin;
         }
-        TALDEVIO.AdjustFontSize(skin);
+        GUIHelper.AdjustFontSize(skin);
         currentPage = prevViewedPage;
         CreateItems();
 	}
@@ -219,7 +219,7 @@ public abstract class LCSlidingMenuBase3D : MonoBehaviour {
         if (pageCount > 1) {
             for (int i = 0; i < pageCount; i++) {
 				
-				GameObject blipObj = ElveVan.GetMenuBlipObject();
+				GameObject blipObj = GameController.GetMenuBlipObject();
 				if(blipObj == null) {
 					blipObj = (GameObject)Instantiate(blipIcon, Vector3.zero, Quaternion.identity);
 				}
@@ -301,7 +301,7 @@ public abstract class LCSlidingMenuBase3D : MonoBehaviour {
         backButtonObject.transform.localScale = new Vector3(backButtonScale, backButtonScale, backButtonScale);
 
         for (int i = 0; i < pageCount; i++) {
-			GameObject blipObj = ElveVan.GetMenuBlipObject();
+			GameObject blipObj = GameController.GetMenuBlipObject();
 			if(blipObj == null) {
 				Debug.Log ("Instantiate");
 				blipObj = (GameObject)Instantiate(blipIcon, Vector3.zero, Quaternion.identity);
@@ -363,7 +363,7 @@ public abstract class LCSlidingMenuBase3D : MonoBehaviour {
             return;
         }
 		
-		if (menuType != ElveVan.targetMenu) {
+		if (menuType != GameController.targetMenu) {
 			return;
 		}
 
@@ -624,7 +624,7 @@ public abstract class LCSlidingMenuBase3D : MonoBehaviour {
         Ray ray = Camera.main.ScreenPointToRay(input);
         if (Physics.Raycast(ray, out rayHitInfo, 50)) {
             GameObject hitObject = rayHitInfo.collider.gameObject;
-            LevelList levelList = ElveVan.GetLevelList();
+            LevelList levelList = GameController.GetLevelList();
 			
 			if (LevelList.confirmDialogVisible) {
 				return;
@@ -697,7 +697,7 @@ public abstract class LCSlidingMenuBase3D : MonoBehaviour {
     }
     protected void RemoveBlipIconsList() {
         for (int i = 0; i < blipIconList.Count; i++) {
-            ElveVan.AddMenuBlipObject(blipIconList[i]);
+            GameController.AddMenuBlipObject(blipIconList[i]);
         }
         blipIconList.Clear();
     }

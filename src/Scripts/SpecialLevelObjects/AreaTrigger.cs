@@ -11,7 +11,7 @@ public class AreaTrigger : MonoBehaviour
 	
 	void OnTriggerEnter (Collider other)
 	{
-		if(other.gameObject == ElveVan.getBall())
+		if(other.gameObject == GameController.getBall())
 		{
 			Camera.main.SendMessage("BallAreaChange",this.gameObject);	
 		}

@@ -19,7 +19,7 @@ public class StarMover : MonoBehaviour
 
     void Awake()
     {
-        levelTransform = ElveVan.getLevel().transform;
+        levelTransform = GameController.getLevel().transform;
         if (gameObject.GetComponent<Wall>())
         {
             mover = gameObject.transform;

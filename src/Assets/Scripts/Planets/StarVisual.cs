@@ -101,7 +101,7 @@ public class StarVisual : MonoBehaviour {
             {
                 if(startToggle)
                 {
-                    if(starLitEffect && ElveVan.useStarLitEffect)
+                    if(starLitEffect && GameController.useStarLitEffect)
                     {
                         Instantiate(starLitEffect, transform.position, transform.rotation);
                     }
@@ -121,7 +121,7 @@ public class StarVisual : MonoBehaviour {
             {
                     if(hitCount == 1)
                     {
-                        if(starLitEffect && ElveVan.useStarLitEffect)
+                        if(starLitEffect && GameController.useStarLitEffect)
                         {
                             Instantiate(starLitEffect, transform.position, transform.rotation);
                         }
@@ -143,7 +143,7 @@ public class StarVisual : MonoBehaviour {
                         renderer.material.SetTexture("_MainTex", Toggle);
                     }
                     PlayStartLitSound();
-                    if(starLitEffect && ElveVan.useStarLitEffect)
+                    if(starLitEffect && GameController.useStarLitEffect)
                     {
                         Instantiate(starLitEffect, transform.position, transform.rotation);
                     }
@@ -180,7 +180,7 @@ public class StarVisual : MonoBehaviour {
             return;
         }
 
-        if(audio && ElveVan.useStarLitSound)
+        if(audio && GameController.useStarLitSound)
         {
             audio.clip = starLitClips[Random.Range(0, starLitClips.Count)];
             audio.Play();

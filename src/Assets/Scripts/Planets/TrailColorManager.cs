@@ -14,7 +14,7 @@ public class TrailColorManager : MonoBehaviour
 
     void Start()
     {
-        GameObject ballTemp = ElveVan.getBall();
+        GameObject ballTemp = GameController.getBall();
         if (ballTemp)
         {
             ball = ballTemp.GetComponent<Ball>();
@@ -39,7 +39,7 @@ public class TrailColorManager : MonoBehaviour
 
     void Awake()
     {
-        rules = ElveVan.GetGameRules();
+        rules = GameController.GetGameRules();
         hitLimit = rules.hitLimit;
         hitsLeft = hitLimit - Ball.HitCount;
         pa = gameObject.GetComponent<ParticleAnimator>();

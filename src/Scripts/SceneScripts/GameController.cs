@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class ElveVan : LCSceneBase {
+public class GameController : LCSceneBase {
 	public static bool useStarLitEffect = true;
 	public static bool useStarLitHUDEffect = true;
 	public static bool useAmbientSound = true;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class TALDEVIO {
+public class GUIHelper {
 	
 	public static readonly Vector2 referenceResolution = new Vector2(960f, 640f);
 	

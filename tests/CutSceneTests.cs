@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 12, 13 and 17: the galaxy-end scene, the finale and the social HUD.
+// The galaxy-end scene, the finale and the social HUD.
 public class CutSceneTests {
 	static string Open(int galaxy, int levels) {
 		return string.Concat(Enumerable.Range(0, levels).Select(l => "e" + galaxy + "l" + l + "=3\n"));

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 5-9: entering, playing, finishing, failing and pausing a level of the example's generic level scene.
+// Entering, playing, finishing, failing and pausing a level of the example's generic level scene.
 public class LevelTests {
 	const string ThreeOpen = "e0l0=3\ne0l1=3\n";
 

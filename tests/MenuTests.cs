@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-4, 10, 11, 14, 16 and 20: the menus of the SplashScreen scene.
+// The menus of the SplashScreen scene: main, quit, episodes, levels, settings, credits, EULA, gamepad, orientation.
 public class MenuTests {
 	static bool Near(Vector3 a, Vector3 b) { return Vector3.Distance(a, b) < 0.05f; }
 	static Vector3 Spot(string name) { return GameObject.Find(name).transform.position; }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 15, 16 and 18: the lite edition, the Xperia PLAY gamepad and the debug build.
+// The lite edition, the Xperia PLAY gamepad and the debug build.
 public class OptionsTests {
 	[Fact]
 	public void LiteEditionOpensItsOwnLevelsWithFiveSkips() {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 19: the level pieces and decorations placed in the example's level.
+// The level pieces and decorations placed in the example's level.
 public class PiecesTests {
 	const string ThreeOpen = "e0l0=3\ne0l1=3\n";
 

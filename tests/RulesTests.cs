@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The rules the jobs rest on: star thresholds of each galaxy and of the lite table, the star count, the skip list.
+// The rules that the game rests on: star thresholds of each galaxy and of the lite table, the star count, the skip list.
 public class RulesTests {
 	static GameRules RulesFor(int path, int level) {
 		LevelList levelList = GameController.GetLevelList();

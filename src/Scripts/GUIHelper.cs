@@ -74,38 +74,38 @@ public class GUIHelper {
 	public static void drawBlackTextOutLinesForLabel(string currentText, Rect r){
 		Color originalColor = GUI.color;
 		GUI.color = Color.black;
-		int offsetX = 1;
+		int offset = 1;
 		
-		r.x -= offsetX;
-		r.y -= offsetX;
-		
-		GUI.Label(r, currentText);
-		
-		r.x += offsetX;
+		r.x -= offset;
+		r.y -= offset;
 		
 		GUI.Label(r, currentText);
 		
-		r.x += offsetX;
+		r.x += offset;
 		
 		GUI.Label(r, currentText);
 		
-		r.y += offsetX;
+		r.x += offset;
 		
 		GUI.Label(r, currentText);
 		
-		r.y += offsetX;
+		r.y += offset;
 		
 		GUI.Label(r, currentText);
 		
-		r.x -= offsetX;
+		r.y += offset;
 		
 		GUI.Label(r, currentText);
 		
-		r.x -= offsetX;
+		r.x -= offset;
 		
 		GUI.Label(r, currentText);
 		
-		r.y -= offsetX;
+		r.x -= offset;
+		
+		GUI.Label(r, currentText);
+		
+		r.y -= offset;
 		
 		GUI.Label(r, currentText);
 		GUI.color = originalColor;

@@ -53,9 +53,9 @@ public class CloudBackground : MonoBehaviour
 	private void ShowCloudsHandler()
 	{
 		phase = Phase.MoveToMenu;
-		foreach(GameObject clouds in this.clouds)
+		foreach(GameObject cloud in this.clouds)
 		{
-			clouds.active = true;
+			cloud.active = true;
 		}
 	}
 	
@@ -66,9 +66,9 @@ public class CloudBackground : MonoBehaviour
 	
 	private void HideClouds()
 	{
-		foreach(GameObject clouds in this.clouds)
+		foreach(GameObject cloud in this.clouds)
 		{
-			clouds.active = false;
+			cloud.active = false;
 		}
 	}
 }

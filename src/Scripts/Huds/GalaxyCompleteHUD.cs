@@ -29,8 +29,8 @@ public class GalaxyCompleteHUD : MonoBehaviour
 		GameObject cam = GameObject.Find ("OldMainCamera");
 		if (cam) {
 			
-			((Camera)cam.camera).enabled = false;
-			((AudioListener)cam.GetComponent<AudioListener> ()).enabled = false;
+			cam.camera.enabled = false;
+			cam.GetComponent<AudioListener> ().enabled = false;
 		}
 		
 		background = new Texture2D (1, 1);
@@ -89,14 +89,14 @@ public class GalaxyCompleteHUD : MonoBehaviour
 		GUIHelper.AdjustHugeFont (GUI.skin);
 		Vector2 size = GUIHelper.CalculateLabelSize (titleText);
 		Rect position;
-		position = new Rect (Screen.width * 0.5f - size.x * 0.5f, ((titlePosY / 640.0f) * Screen.height), size.x, size.y);
+		position = new Rect (Screen.width * 0.5f - size.x * 0.5f, ((titlePosY / GUIHelper.referenceResolution.y) * Screen.height), size.x, size.y);
 		GUIHelper.drawBlackTextOutLinesForLabel (titleText, position);
 		// Let Unity fill in actual color from style
 		GUI.Label (position, titleText);
 		
 		GUIHelper.AdjustFontSize (GUI.skin);
 		size = GUIHelper.CalculateLabelSize (endText);
-		position = new Rect (Screen.width * 0.5f - size.x * 0.5f, Screen.height - size.y - ((endTextPosY / 640.0f) * Screen.height), size.x, size.y);
+		position = new Rect (Screen.width * 0.5f - size.x * 0.5f, Screen.height - size.y - ((endTextPosY / GUIHelper.referenceResolution.y) * Screen.height), size.x, size.y);
 		GUIHelper.drawBlackTextOutLinesForLabel (endText, position);
 		// Let Unity fill in actual color from style
 		GUI.Label (position, endText);

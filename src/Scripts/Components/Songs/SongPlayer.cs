@@ -131,7 +131,6 @@ public class SongPlayer : MonoBehaviour
 
     private void CreateNotes()
     {
-        string levelSong1 = levelSong.Replace(" ", string.Empty);
-        notes = levelSong1.Split(',');
+        notes = levelSong.Replace(" ", string.Empty).Split(',');
     }
 } // End of class

@@ -469,13 +469,13 @@ public class LevelCompleteMenu : MonoBehaviour
 					skipMessage = skipsLeft + " skip" + ((skipsLeft == 1) ? string.Empty : "s") + " left";
 				}
 				
-				Vector2 nameLabelSize = GUIHelper.CalculateLabelSize(skipMessage);
+				Vector2 skipLabelSize = GUIHelper.CalculateLabelSize(skipMessage);
 				Rect skipLabelRect = new Rect
 					(
-						(Screen.width / 2f) - (menuButtonSize) - (menuButtonMargin) - (nameLabelSize.x / 2), 
+						(Screen.width / 2f) - (menuButtonSize) - (menuButtonMargin) - (skipLabelSize.x / 2), 
 						menuPosY + (menuButtonSize),
-						nameLabelSize.x,
-						nameLabelSize.y
+						skipLabelSize.x,
+						skipLabelSize.y
 					);
 				
 				if(skipLabelRect.y + skipLabelRect.height > Screen.height)

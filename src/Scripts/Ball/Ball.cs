@@ -234,7 +234,7 @@ public class Ball : MonoBehaviour
 		}
 		if(velocityMagnitude <= 0.001f && targetVelocity != 0.0f && !accelerate)
 		{
-			rb.velocity = new Vector3(transform.forward.x, transform.forward.y, transform.forward.z) 
+			rb.velocity = transform.forward
 				* originalVelocity * 2; 
 		}
 	}
@@ -435,8 +435,7 @@ public class Ball : MonoBehaviour
 			    GameRules rules = GameController.GetGameRules();
 			    if (rules)
 			    {
-				    BaseGoal currentGoal = rules.CurrentGoal;
-				    currentGoal.SetGoalFailed();
+				    rules.CurrentGoal.SetGoalFailed();
 			    }
             }
 		}
@@ -618,7 +617,7 @@ public class Ball : MonoBehaviour
 				GameObject ballObj = balls[i].gameObject;
 				if(useExploEffect)
 				{
-		            GameObject hitPrefab = Instantiate(balls[i].explodeEffect, balls[i].transform.position, balls[i].transform.rotation) as GameObject;
+		            Instantiate(balls[i].explodeEffect, balls[i].transform.position, balls[i].transform.rotation);
 				}
 				
 				Destroy(ballObj);
@@ -637,8 +636,7 @@ public class Ball : MonoBehaviour
 				GameObject ballObj = balls[i].gameObject;
 				if(ballObj.GetComponent<Ball>().IsMainBall())
 				{
-					Ball ball = ballObj.GetComponent<Ball>();
-					ball.DoLevelFinish();
+					ballObj.GetComponent<Ball>().DoLevelFinish();
 				} else
 				{
 					Destroy(ballObj);
@@ -781,18 +779,18 @@ public class Ball : MonoBehaviour
 		{
 			if(trail)
 			{
-				float hitsLeft = trailStartLength/hitLimit;
-				if(hitsLeft < 0) hitsLeft = 0;
-				trail.time -= hitsLeft;
+				float trailCutPerHit = trailStartLength/hitLimit;
+				if(trailCutPerHit < 0) trailCutPerHit = 0;
+				trail.time -= trailCutPerHit;
 			}
 			if(ballParticleEmitter)
 			{
-				float hitMinsLeft = particleMinEnergy/hitLimit;
-				float hitMaxsLeft = particleMaxEnergy/hitLimit;
-				if(hitMinsLeft < 0) hitMinsLeft = 0;
-				if(hitMaxsLeft < 0) hitMaxsLeft = 0;
-				ballParticleEmitter.minEnergy -= hitMinsLeft;
-				ballParticleEmitter.maxEnergy -= hitMaxsLeft;
+				float minEnergyCutPerHit = particleMinEnergy/hitLimit;
+				float maxEnergyCutPerHit = particleMaxEnergy/hitLimit;
+				if(minEnergyCutPerHit < 0) minEnergyCutPerHit = 0;
+				if(maxEnergyCutPerHit < 0) maxEnergyCutPerHit = 0;
+				ballParticleEmitter.minEnergy -= minEnergyCutPerHit;
+				ballParticleEmitter.maxEnergy -= maxEnergyCutPerHit;
 			}
 		}		
 	}

@@ -26,7 +26,7 @@ public class Credits3D : MonoBehaviour {
 	
 	bool scrollEnabled = false;
 	float currentTranslationSpeed = 0.0f;
-	float cameraLerpPos = 0.0f;
+	float scrollLerpPos = 0.0f;
 
 	void Start ()
 	{
@@ -49,7 +49,7 @@ public class Credits3D : MonoBehaviour {
 		GameController.GetSocialHUD().HideButtons();
 		
 		scrollEnabled = false;
-		cameraLerpPos = 0.0f;
+		scrollLerpPos = 0.0f;
 		fadeIn = true;
 		alpha = 0;
 		useGUILayout = false;
@@ -60,8 +60,7 @@ public class Credits3D : MonoBehaviour {
 	
 	void SceneDrag(float delta)
 	{
-		float mouseY = delta * (1.5f / (float)(Screen.height)) * 0.04f;
-		currentTranslationSpeed += mouseY;
+		currentTranslationSpeed += delta * (1.5f / Screen.height) * 0.04f;
 	}
 
 
@@ -147,9 +146,9 @@ public class Credits3D : MonoBehaviour {
 				}
 			}
 			
-			cameraLerpPos += currentTranslationSpeed;
-			cameraLerpPos = Mathf.Clamp(cameraLerpPos, 0.1f, 1.0f);
-			CreditsObject.transform.position = Vector3.Lerp(cStartPos, cEndPos, cameraLerpPos);
+			scrollLerpPos += currentTranslationSpeed;
+			scrollLerpPos = Mathf.Clamp(scrollLerpPos, 0.1f, 1.0f);
+			CreditsObject.transform.position = Vector3.Lerp(cStartPos, cEndPos, scrollLerpPos);
 			currentTranslationSpeed *= 0.8f;
 		}
 		
@@ -157,13 +156,13 @@ public class Credits3D : MonoBehaviour {
 		{
 			if(pressed && currentTranslationSpeed < 1.0f)
 			{
-				cameraLerpPos += Time.deltaTime * textRollSpeed * 5.0f;
+				scrollLerpPos += Time.deltaTime * textRollSpeed * 5.0f;
 			}
 			else
 			{
-				cameraLerpPos += Time.deltaTime * textRollSpeed;	
+				scrollLerpPos += Time.deltaTime * textRollSpeed;	
 			}
-			CreditsObject.transform.localPosition = Vector3.Lerp(cStartPos, cEndPos, cameraLerpPos);
+			CreditsObject.transform.localPosition = Vector3.Lerp(cStartPos, cEndPos, scrollLerpPos);
 		}
 		
 		if(!pressed)

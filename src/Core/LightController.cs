@@ -91,7 +91,7 @@ public class LightController : MonoBehaviour {
         if (gameRules)
         {
             gameRules.TargetHit += new GameRules.TargetHitDelegate(BallHitTarget);
-            hitPercent = (1.0f / (float)gameRules.hitLimit);
+            hitPercent = (1.0f / gameRules.hitLimit);
             dirLightDecrease = directional.intensity / (gameRules.hitLimit / 2); //Half the hits to reach the minimum brightness
             gameRules.LevelEnded += new GameRules.LevelEndedDelegate(LevelEnded);
         }

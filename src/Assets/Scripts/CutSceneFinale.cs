@@ -31,7 +31,7 @@ public class CutSceneFinale : MonoBehaviour {
 
   private bool scrollEnabled = false;
   private float currentTranslationSpeed = 0.0f;
-  private float cameraLerpPos = 0.0f;
+  private float scrollLerpPos = 0.0f;
 
   void Awake()
   {
@@ -67,7 +67,7 @@ public class CutSceneFinale : MonoBehaviour {
 
   private void SceneDrag(float delta)
   {
-    float speed = delta * (1.5f / (float)Screen.height) * 0.05f;
+    float speed = delta * (1.5f / Screen.height) * 0.05f;
     currentTranslationSpeed += speed;
   }
 
@@ -99,28 +99,27 @@ public class CutSceneFinale : MonoBehaviour {
       } else {
         foreach (Touch touch in Input.touches) {
           if (touch.phase == TouchPhase.Moved) {
-            Vector2 deltaPos = touch.deltaPosition;
-            SceneDrag(deltaPos.y);
+            SceneDrag(touch.deltaPosition.y);
           } else if (touch.phase == TouchPhase.Stationary) {
             pressed = true;
           }
         }
       }
-      this.cameraLerpPos += this.currentTranslationSpeed;
-      this.cameraLerpPos = Mathf.Clamp(this.cameraLerpPos, 0f, 1f);
-      textPlane.transform.localPosition = Vector3.Lerp(cStartPos, cEndPos, this.cameraLerpPos);
+      this.scrollLerpPos += this.currentTranslationSpeed;
+      this.scrollLerpPos = Mathf.Clamp(this.scrollLerpPos, 0f, 1f);
+      textPlane.transform.localPosition = Vector3.Lerp(cStartPos, cEndPos, this.scrollLerpPos);
       this.currentTranslationSpeed *= 0.8f;
     }
 
     if (textPlane && textPlane.renderer.enabled) {
       if (pressed && currentTranslationSpeed < 1f) {
-        cameraLerpPos += Time.deltaTime * textRollSpeed * 5f;
+        scrollLerpPos += Time.deltaTime * textRollSpeed * 5f;
       } else {
-        cameraLerpPos += Time.deltaTime * textRollSpeed;
+        scrollLerpPos += Time.deltaTime * textRollSpeed;
       }
-      textPlane.transform.localPosition = Vector3.Lerp(cStartPos, cEndPos, cameraLerpPos);
+      textPlane.transform.localPosition = Vector3.Lerp(cStartPos, cEndPos, scrollLerpPos);
     }
-    if (textPlane && cameraLerpPos > 0.8f && phase == Phase.Normal) {
+    if (textPlane && scrollLerpPos > 0.8f && phase == Phase.Normal) {
       phase = Phase.FadeOut;
     }
     if (phase == Phase.FadeOut && song) {
@@ -140,8 +139,7 @@ public class CutSceneFinale : MonoBehaviour {
       if (textPlane) textPlane.renderer.enabled = false;
       MenuMover.menuDirection = MenuMover.MenuDirection.posOK;
       fadeStarted = true;
-      LevelList level = GameController.GetLevelList();
-      level.ChangeLevelTo(currentPath, selectedLevel, false);
+      GameController.GetLevelList().ChangeLevelTo(currentPath, selectedLevel, false);
     }
 
     GUI.color = original;

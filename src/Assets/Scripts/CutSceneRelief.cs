@@ -132,8 +132,7 @@ public class CutSceneRelief : MonoBehaviour {
       } else {
         foreach (Touch touch in Input.touches) {
           if (touch.phase == TouchPhase.Moved) {
-            Vector2 deltaPos = touch.deltaPosition;
-            SceneDrag(deltaPos.x);
+            SceneDrag(touch.deltaPosition.x);
           }
         }
       }
@@ -183,7 +182,7 @@ public class CutSceneRelief : MonoBehaviour {
 
   private void SceneDrag(float delta)
   {
-    float speed = delta * (1.5f / (float)Screen.width) * 0.08f;
+    float speed = delta * (1.5f / Screen.width) * 0.08f;
     currentTranslationSpeed -= speed;
   }
 

@@ -20,7 +20,7 @@ public class EulaGUI : MonoBehaviour
   public Texture2D bgTexture = null;
 
   private float currentTranslationSpeed = 0.0f;
-  private float cameraLerpPos = 0.0f;
+  private float scrollLerpPos = 0.0f;
   private float autoScrollStartTime = 5f;
   
   private ScrollPhase phase = ScrollPhase.WaitingToStart;
@@ -124,20 +124,19 @@ public class EulaGUI : MonoBehaviour
     } else {
       foreach (Touch touch in Input.touches) {
         if (touch.phase == TouchPhase.Moved) {
-          Vector2 deltaPos = touch.deltaPosition;
-          SceneDrag(deltaPos.y);
+          SceneDrag(touch.deltaPosition.y);
         }
       }
     }
-    this.cameraLerpPos += this.currentTranslationSpeed;
-    this.cameraLerpPos = Mathf.Clamp(this.cameraLerpPos, 0f, 1f);
+    this.scrollLerpPos += this.currentTranslationSpeed;
+    this.scrollLerpPos = Mathf.Clamp(this.scrollLerpPos, 0f, 1f);
     this.currentTranslationSpeed *= 0.8f;
     
     if (phase == ScrollPhase.AutoScroll) {
-      cameraLerpPos += Time.deltaTime * 0.005f;
-      cameraLerpPos = Mathf.Clamp(this.cameraLerpPos, 0f, 1f);
+      scrollLerpPos += Time.deltaTime * 0.005f;
+      scrollLerpPos = Mathf.Clamp(this.scrollLerpPos, 0f, 1f);
     }
-    eulaScrollPosition.y = eulaTextSize * this.cameraLerpPos;
+    eulaScrollPosition.y = eulaTextSize * this.scrollLerpPos;
 
     if (phase == ScrollPhase.ManualScroll && Mathf.Abs(currentTranslationSpeed) < 0.001f) {
       phase = ScrollPhase.InvokingAutoScroll;
@@ -151,7 +150,7 @@ public class EulaGUI : MonoBehaviour
 
   private void SceneDrag(float delta)
   {
-    float speed = delta * (1.5f / (float)Screen.height) * 0.04f;
+    float speed = delta * (1.5f / Screen.height) * 0.04f;
     currentTranslationSpeed += speed;
   }
 

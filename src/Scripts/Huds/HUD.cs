@@ -105,19 +105,19 @@ public class HUD : MonoBehaviour
         //star
         starTexture = Resources.Load("Textures/star_full") as Texture2D;
 
-        starSize = 0.0225f * (float)Screen.height;
-        starMargin = 0.025f * (float)Screen.width;
+        starSize = 0.0225f * Screen.height;
+        starMargin = 0.025f * Screen.width;
 
-        starDiceSize = 0.03f * (float)Screen.width;
+        starDiceSize = 0.03f * Screen.width;
 
         pixelTexture = new Texture2D(1, 1);
         pixelTexture.SetPixel(0, 0, Color.yellow);
         bgTexture.Apply();
 
-        bgRect = new Rect(0.0f, 0.075f * (float)Screen.height, 0.1f * (float)Screen.width, 0.8f * (float)Screen.height);
+        bgRect = new Rect(0.0f, 0.075f * Screen.height, 0.1f * Screen.width, 0.8f * Screen.height);
 
         //groupMargin
-        groupMargin = 0.025f * (float)Screen.width;
+        groupMargin = 0.025f * Screen.width;
 
         if(LevelList.isLowResDevice)
 		{
@@ -132,8 +132,8 @@ public class HUD : MonoBehaviour
 			startInfoBestTexture = Resources.Load("Textures/trophy_NOLICENSE") as Texture2D;
 		}
 		
-        startInfoPlatinumSize = 0.05f * (float)Screen.width;
-        startInfoFailSize = 0.08f * (float)Screen.width;
+        startInfoPlatinumSize = 0.05f * Screen.width;
+        startInfoFailSize = 0.08f * Screen.width;
 
 
         UpdateLimitsFromGameRules();
@@ -191,7 +191,7 @@ public class HUD : MonoBehaviour
         //label top margin	
         GUI.color = originalColor;
 
-        labelMargin = 0.01f * (float)Screen.height;
+        labelMargin = 0.01f * Screen.height;
         hitCount = Ball.HitCount;
 
         DrawLevelInfo();
@@ -295,8 +295,8 @@ public class HUD : MonoBehaviour
         Color originalColor = GUI.color;
         Vector2 labelSize;
 
-        Rect platinumRect = new Rect(0.99f * (float)Screen.width - startInfoPlatinumSize, 0, startInfoPlatinumSize, startInfoPlatinumSize);
-        Rect platinumBestRect = new Rect(0.99f * (float)Screen.width - startInfoPlatinumSize, startInfoPlatinumSize + labelMargin, startInfoPlatinumSize, startInfoPlatinumSize);
+        Rect platinumRect = new Rect(0.99f * Screen.width - startInfoPlatinumSize, 0, startInfoPlatinumSize, startInfoPlatinumSize);
+        Rect platinumBestRect = new Rect(0.99f * Screen.width - startInfoPlatinumSize, startInfoPlatinumSize + labelMargin, startInfoPlatinumSize, startInfoPlatinumSize);
 
 
         if (hudMode != HUDMode.ProgressBar)
@@ -408,7 +408,7 @@ public class HUD : MonoBehaviour
     {
         if (hitCount <= targetLimitPlatinum)
         {
-            Rect groupRect = new Rect(0.025f * (float)Screen.width, 0.025f * (float)Screen.height, 0.2f * (float)Screen.width, 0.2f * (float)Screen.height);
+            Rect groupRect = new Rect(0.025f * Screen.width, 0.025f * Screen.height, 0.2f * Screen.width, 0.2f * Screen.height);
 
             int starCount = targetLimitPlatinum - hitCount;
 
@@ -421,7 +421,7 @@ public class HUD : MonoBehaviour
     {
         if (hitCount <= targetLimitGold)
         {
-            Rect groupRect = new Rect(0.975f * (float)Screen.width - starDiceSize, 0.025f * (float)Screen.height, 0.2f * (float)Screen.width, 0.2f * (float)Screen.height);
+            Rect groupRect = new Rect(0.975f * Screen.width - starDiceSize, 0.025f * Screen.height, 0.2f * Screen.width, 0.2f * Screen.height);
 
             int starCount = targetLimitGold - targetLimitPlatinum;
 
@@ -438,7 +438,7 @@ public class HUD : MonoBehaviour
     {
         if (hitCount <= targetLimitSilver)
         {
-            Rect groupRect = new Rect(0.025f * (float)Screen.width, 0.975f * (float)Screen.height - starDiceSize, 0.2f * (float)Screen.width, 0.2f * (float)Screen.height);
+            Rect groupRect = new Rect(0.025f * Screen.width, 0.975f * Screen.height - starDiceSize, 0.2f * Screen.width, 0.2f * Screen.height);
 
             int starCount = targetLimitSilver - targetLimitGold;
 
@@ -455,7 +455,7 @@ public class HUD : MonoBehaviour
     {
         if (hitCount <= targetLimitBronze)
         {
-            Rect groupRect = new Rect(0.975f * (float)Screen.width - starDiceSize, 0.975f * (float)Screen.height - starDiceSize, 0.2f * (float)Screen.width, 0.2f * (float)Screen.height);
+            Rect groupRect = new Rect(0.975f * Screen.width - starDiceSize, 0.975f * Screen.height - starDiceSize, 0.2f * Screen.width, 0.2f * Screen.height);
 
             int starCount = targetLimitBronze - targetLimitSilver;
 

@@ -217,7 +217,7 @@ public abstract class LCSlidingMenuBase : MonoBehaviour
         PageOfItems pageObj = null;
 
         float gridWidth = GetGridItemWidth();
-        float marginX = ((float) Screen.width - gridWidth * (float) itemsPerPageRow) / ((float) itemsPerPageRow + 1.0f);
+        float marginX = (Screen.width - gridWidth * itemsPerPageRow) / (itemsPerPageRow + 1.0f);
 		bool enabled = false;
         string text = string.Empty;
         string debugText = string.Empty;
@@ -241,8 +241,8 @@ public abstract class LCSlidingMenuBase : MonoBehaviour
 
             Rect itemRect = new Rect(0.0f, 0.0f, gridWidth, gridWidth);
 
-            itemRect.x = marginX + (float)(index % itemsPerPageRow) * (gridWidth + marginX);
-            itemRect.y = pageObj.rect.height * 0.025f + (float)((index / itemsPerPageRow) % pageCount) * itemRect.height * 1.3f;
+            itemRect.x = marginX + (index % itemsPerPageRow) * (gridWidth + marginX);
+            itemRect.y = pageObj.rect.height * 0.025f + ((index / itemsPerPageRow) % pageCount) * itemRect.height * 1.3f;
 
             newItem = new Item((byte)index, tex, numStars, enabled, itemRect, text, debugText, infoText);
 
@@ -601,7 +601,7 @@ public abstract class LCSlidingMenuBase : MonoBehaviour
         GUI.BeginGroup(pageBlipArea);
 		
 		float blipSize = orgBlipSize * (pageBlipArea.height / orgBlipSize);
-		float marginX = ((float) pageBlipArea.width - blipSize * horizontalBlipCount) / ((float) horizontalBlipCount + 1.0f);
+		float marginX = (pageBlipArea.width - blipSize * horizontalBlipCount) / (horizontalBlipCount + 1.0f);
 
         Texture blipTexture = GetBlipTexture(currentRow);
 		
@@ -613,7 +613,7 @@ public abstract class LCSlidingMenuBase : MonoBehaviour
         {
 			
             GUI.color = (item == currentPage) ? new Color(Color.white.r, Color.white.g, Color.white.b, GUI.color.a) : new Color(Color.black.r, Color.black.g, Color.black.b, GUI.color.a);
-            blipRect.x = marginX + (float)(item % itemCount) * (blipSize + marginX);
+            blipRect.x = marginX + (item % itemCount) * (blipSize + marginX);
 
             GUI.DrawTexture(blipRect, blipTexture);
         }
@@ -671,7 +671,7 @@ public abstract class LCSlidingMenuBase : MonoBehaviour
 
             if (item.debugText.Length > 0)
             {
-                GUI.color = GUI.color = new Color(Color.white.r, Color.white.g, Color.white.b, GUI.color.a);
+                GUI.color = new Color(Color.white.r, Color.white.g, Color.white.b, GUI.color.a);
                 Rect debugRect = new Rect(nameRect);
                 debugRect.x -= nameRect.width * 0.25f;
                 debugRect.y -= nameRect.height * 2.5f;

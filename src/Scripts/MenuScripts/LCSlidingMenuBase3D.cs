@@ -663,7 +663,7 @@ public abstract class LCSlidingMenuBase3D : MonoBehaviour {
 
     void InitializeNextPage(int page) {
         // get MenuPage3D component
-        MenuPage3D menuPageComp = (MenuPage3D)pagesList[page].GetComponent<MenuPage3D>();
+        MenuPage3D menuPageComp = pagesList[page].GetComponent<MenuPage3D>();
         menuPageComp.InitializeMenuItems();
         int curItem = page * menuPageComp.Rows * menuPageComp.Columns;
         if (!menuPageComp.useCustomItems) {
@@ -715,7 +715,7 @@ public abstract class LCSlidingMenuBase3D : MonoBehaviour {
 
     void PageAnimation(int id) {
         // get MenuPage3D component
-        MenuPage3D menuPageComp = (MenuPage3D)pagesList[id].GetComponent<MenuPage3D>();
+        MenuPage3D menuPageComp = pagesList[id].GetComponent<MenuPage3D>();
         // animate menu crapola
         if (menuPageComp) {
             menuPageComp.AnimateScroll(menuPos.position);

@@ -321,8 +321,7 @@ public class WormHoleTransition : MonoBehaviour {
 	
 	void DestroyPreviousLevel()
 	{
-		object[] allObjects = FindObjectsOfType(typeof(GameObject));
-		GameObject[] gos = (GameObject[])allObjects;
+		GameObject[] gos = (GameObject[])FindObjectsOfType(typeof(GameObject));
 		for(int i = 0; i < gos.Length; i++)
 		{
 			if(gos[i].tag != "WormHole" && gos[i].tag != "MainCamera" &&

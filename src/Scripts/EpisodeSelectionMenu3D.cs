@@ -45,7 +45,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
 
         if (levelList)
         {
-            prevViewedPage = levelList.currentPath / 2;
+            prevViewedPage = levelList.currentPath / episodeItemsPerPage;
         }
 
         if (GameController.liteVersion)
@@ -65,8 +65,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
 		// set icons
 		LCSlidingMenuBase3D.episodeIcons = episodeIcons;
 		
-		LevelList levelList = GameController.GetLevelList();
-		CreateEpisodePages(1, episodeItemsPerPage, levelList.GetNumEpisodes(), 1.2f, new Rect(0, 0, Screen.width, Screen.height));
+		CreateEpisodePages(1, episodeItemsPerPage, GameController.GetLevelList().GetNumEpisodes(), 1.2f, new Rect(0, 0, Screen.width, Screen.height));
 	}
 	
 	/// <summary>
@@ -294,13 +293,13 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
         {
             if (x_lastPage != currentPage)
             {
-                if (x_selectedItem > currentPage * 2)
+                if (x_selectedItem > currentPage * episodeItemsPerPage)
                 {
-                    x_selectedItem = (currentPage * 2) + 1;
+                    x_selectedItem = (currentPage * episodeItemsPerPage) + 1;
                 }
                 else
                 {
-                    x_selectedItem = (currentPage * 2);
+                    x_selectedItem = (currentPage * episodeItemsPerPage);
                 }
 
                 x_lastPage = currentPage;
@@ -313,7 +312,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
                 if(x_selectedItem > 0)
                     x_selectedItem--;
 
-                if(x_selectedItem % 2 == 1)
+                if(x_selectedItem % episodeItemsPerPage == 1)
                     MovePagesXperia(20.0f);
             }
             else if (Input.GetKeyUp(KeyCode.RightArrow) && targetPage == -1 && !x_backButtonOpen)
@@ -321,7 +320,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
                 if(x_selectedItem < levelList.episodes.Length - 1)
                     x_selectedItem++;
 
-                if(x_selectedItem % 2 == 0)
+                if(x_selectedItem % episodeItemsPerPage == 0)
                     MovePagesXperia(-20.0f);
             }
 
@@ -330,7 +329,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
             {
                 x_backButtonOpen = true;
 
-                EpisodeItem3D episodeItem = (EpisodeItem3D)x_epItemList[(int)(x_selectedItem * .5f)].menuItems[(x_selectedItem % 2)].GetComponent<EpisodeItem3D>();
+                EpisodeItem3D episodeItem = x_epItemList[(int)(x_selectedItem * .5f)].menuItems[(x_selectedItem % 2)].GetComponent<EpisodeItem3D>();
                 episodeItem.infoObject.transform.localScale = x_originalScale;
                 backButtonObject.transform.GetChild(0).localScale = Vector3.one * x_backScale;
             }
@@ -338,7 +337,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
             {
                 x_backButtonOpen = false;
 
-                EpisodeItem3D episodeItem = (EpisodeItem3D)x_epItemList[(int)(x_selectedItem * .5f)].menuItems[(x_selectedItem % 2)].GetComponent<EpisodeItem3D>();
+                EpisodeItem3D episodeItem = x_epItemList[(int)(x_selectedItem * .5f)].menuItems[(x_selectedItem % 2)].GetComponent<EpisodeItem3D>();
                 episodeItem.infoObject.transform.localScale = x_originalScale * x_scale;
                 backButtonObject.transform.GetChild(0).localScale = Vector3.one;
             }
@@ -347,7 +346,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
             #region Select Item Effect
             if (x_originalScale == Vector3.zero)
             {
-                EpisodeItem3D episodeItem = (EpisodeItem3D)x_epItemList[(int)(x_selectedItem * .5f)].menuItems[(x_selectedItem % 2)].GetComponent<EpisodeItem3D>();
+                EpisodeItem3D episodeItem = x_epItemList[(int)(x_selectedItem * .5f)].menuItems[(x_selectedItem % 2)].GetComponent<EpisodeItem3D>();
                 x_originalScale = episodeItem.infoObject.transform.localScale;
 
                 if (x_backButtonOpen)
@@ -361,8 +360,8 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
             }
             else if(x_selectedItem != x_lastSelectedItem && !x_backButtonOpen)
             {
-                EpisodeItem3D lastItem = (EpisodeItem3D)x_epItemList[(int)(x_lastSelectedItem * .5f)].menuItems[(x_lastSelectedItem % 2)].GetComponent<EpisodeItem3D>();
-                EpisodeItem3D nextItem = (EpisodeItem3D)x_epItemList[(int)(x_selectedItem * .5f)].menuItems[(x_selectedItem % 2)].GetComponent<EpisodeItem3D>();
+                EpisodeItem3D lastItem = x_epItemList[(int)(x_lastSelectedItem * .5f)].menuItems[(x_lastSelectedItem % 2)].GetComponent<EpisodeItem3D>();
+                EpisodeItem3D nextItem = x_epItemList[(int)(x_selectedItem * .5f)].menuItems[(x_selectedItem % 2)].GetComponent<EpisodeItem3D>();
 
                 lastItem.infoObject.transform.localScale = x_originalScale;
                 nextItem.infoObject.transform.localScale = x_originalScale * x_scale;
@@ -409,7 +408,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
             }
             else
             {
-                EpisodeItem3D episodeItem = (EpisodeItem3D)x_epItemList[(int)(x_selectedItem * .5f)].menuItems[(x_selectedItem % 2)].GetComponent<EpisodeItem3D>();
+                EpisodeItem3D episodeItem = x_epItemList[(int)(x_selectedItem * .5f)].menuItems[(x_selectedItem % 2)].GetComponent<EpisodeItem3D>();
                 episodeItem.infoObject.transform.localScale = x_originalScale;
             }
 

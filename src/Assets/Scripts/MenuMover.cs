@@ -51,7 +51,7 @@ public class MenuMover : MonoBehaviour {
 		//start screen cam pos
 		if(GameController.targetMenu == GameController.TargetMenu.Levels)
 		{
-			mainCamObject.transform.position = new Vector3(-10, -30, 50);
+			mainCamObject.transform.position = CamGamePos;
 			menuDirection = MenuDirection.toLevel;
 			
 			if(bgLight)

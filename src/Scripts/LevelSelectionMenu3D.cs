@@ -184,8 +184,7 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 		}
 	}
 	protected override int GetNumStars(int index) {
-		int numstars = DataStorage.GetLevelValue(currentPath, index);
-		return numstars;
+		return DataStorage.GetLevelValue(currentPath, index);
 	}
 	protected override bool GetEnabled(int index) {
 		// Lite
@@ -215,7 +214,7 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 	
    	// Update child
 	protected override void UpdateChild() {
-		// Controls for bloglover and batterystar
+		// Controls for Xperia PLAY
 		if (LevelList.isSonyXperia) {
 			if (LevelList.isSlideOpen()) { // PSP Go
 				XperiaControls();	
@@ -380,7 +379,7 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 	
 	private Transform GetMenuPos() {
 		if (levelList && mover) {		
-			return mover.CamLevelPositions[levelList.currentPath] as Transform;
+			return mover.CamLevelPositions[levelList.currentPath];
 		} else {
 			Debug.LogError("Cant find menu position: LevelList or MenuMover missing!");
 		}

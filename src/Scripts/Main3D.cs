@@ -102,7 +102,7 @@ public class Main3D : MonoBehaviour {
 	}
 		
 	void Update() {
-		// Controls for bloglover and batterystar
+		// Controls for Xperia PLAY
 		if (LevelList.isSonyXperia) {
 			if (LevelList.isSlideOpen()) { // PSP Go
 				XperiaControls();	

@@ -60,7 +60,8 @@ public class Credits3D : MonoBehaviour {
 	
 	void SceneDrag(float delta)
 	{
-		currentTranslationSpeed += delta * (1.5f / Screen.height) * 0.04f;
+		float speed = delta * (1.5f / Screen.height) * 0.04f;
+		currentTranslationSpeed += speed;
 	}
 
 

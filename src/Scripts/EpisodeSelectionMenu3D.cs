@@ -312,7 +312,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
                 if(x_selectedItem > 0)
                     x_selectedItem--;
 
-                if(x_selectedItem % episodeItemsPerPage == 1)
+                if(x_selectedItem % 2 == 1)
                     MovePagesXperia(20.0f);
             }
             else if (Input.GetKeyUp(KeyCode.RightArrow) && targetPage == -1 && !x_backButtonOpen)
@@ -320,7 +320,7 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
                 if(x_selectedItem < levelList.episodes.Length - 1)
                     x_selectedItem++;
 
-                if(x_selectedItem % episodeItemsPerPage == 0)
+                if(x_selectedItem % 2 == 0)
                     MovePagesXperia(-20.0f);
             }
 

@@ -21,6 +21,7 @@ public class LevelTests {
 		Assert.Null(GameObject.Find("BG"));
 		GameObject level = GameObject.Find("Level");
 		Assert.True(level.transform.localScale.x < 1);
+		Assert.Equal(level.transform.localScale, Ball.transform.localScale);
 		Assert.False(Ball.renderer.enabled);
 		game.Run("frames 100");
 		Assert.Null(GameObject.Find("WormHole(Clone)"));
@@ -46,6 +47,7 @@ public class LevelTests {
 		Assert.Contains("gui label \"79\"", game.Screen());
 		game.Run("bounce Star0");
 		Assert.Equal("star_toggle", StarTexture("Star0").name);
+		Assert.Equal(1f, Ball.renderer.material.color.a);
 		Assert.Equal(83, Rules.hitLimit);
 		Assert.Null(GameObject.Find("Star4"));
 		game.Play("bounce Star1|bounce Star2|bounce Star3");
@@ -63,15 +65,31 @@ public class LevelTests {
 		Assert.IsType<GoalHitAllWalls>(Rules.CurrentGoal);
 		game.Run("bounce Star1");
 		Assert.IsType<GoalHitAllWallsOrder>(Rules.CurrentGoal);
+		Assert.True(GameObject.Find("Star0").renderer.enabled);
 		game.Play("bounce Star4|bounce Star5|bounce Star6");
 		Assert.Null(Rules.CurrentGoal);
+
+		// A toggle star first in the order, hit twice: the star after it is not shown twice
+		game = Game.InLevel(3, ThreeOpen);
+		List<GameObject> order = ((GoalHitAllWallsOrder)Object.FindObjectsOfType(typeof(GoalHitAllWallsOrder))[0]).walls;
+		order.Insert(0, order[2]);
+		order.RemoveAt(3);
+		game.Play("drag 50 0|bounce Star0|bounce Star1|bounce Star2|bounce Star3|bounce Star6|bounce Star6");
+		Assert.Null(GameObject.Find("StarVisual(Clone)(Clone)"));
 	}
 
 	[Fact]
 	public void HelpHandShowsOnTheFirstLevelUntilItIsTurned() {
 		Game game = new Game();
-		game.Enter(1, 2200);
-		Assert.NotNull(GameObject.Find("HelpHandPrefab(Clone)"));
+		game.Enter(1, 0);
+		Vector3 p0 = new Vector3(-6, 2, -10), p1 = new Vector3(0, 2, -13);
+		GameObject hand = null;
+		for (int i = 0; i < 2200 && (hand == null || hand.transform.position == p0); i++) {
+			game.Run("frames 1");
+			hand = GameObject.Find("HelpHandPrefab(Clone)");
+		}
+		// The hand sets off along the first stretch of its path
+		Assert.True(Vector3.Distance(hand.transform.position, p0) < Vector3.Distance(hand.transform.position, p1));
 		game.Run("drag 300 0", "frames 700");
 		Assert.Null(GameObject.Find("HelpHandPrefab(Clone)"));
 		// A later wormhole shows the help again: the hand stays gone

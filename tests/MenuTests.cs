@@ -10,10 +10,16 @@ public class MenuTests {
 	[Fact]
 	public void MainMenuButtonMovesTheCameraAndOpensItsMenu() {
 		Game game = new Game();
-		game.Run("frames 30", "tap SettingsButton", "frames 150");
+		game.Run("frames 30");
+		// The background light brightens up to the intensity that the menu mover is given
+		Light light = GameObject.Find("BGLight").light;
+		GameObject.Find("BG").GetComponent<MenuMover>().ligntIntensity = 2f;
+		light.intensity = 0f;
+		game.Run("tap SettingsButton", "frames 150");
 		Assert.True(Game.Menu<AudioMenu>().enabled);
 		Assert.False(Game.Menu<Main3D>().enabled);
 		Assert.True(Near(Spot("CamSettingsPos"), Camera.main.transform.position));
+		Assert.Equal(2f, light.intensity);
 	}
 
 	[Fact]
@@ -60,16 +66,20 @@ public class MenuTests {
 		Game game = new Game();
 		game.Run("frames 30", "tap EpisodesButton", "frames 100");
 		Assert.Contains("3D galaxy \"1. HelloWorld\"\n3D galaxy \"2. Focus\"", game.Screen());
-		Assert.Equal(4, GameObject.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Count(g => g.name == "BlipIcon"));
+		GameObject[] blips = GameObject.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => g.name == "BlipIcon").ToArray();
+		Assert.Equal(4, blips.Length);
+		Assert.Equal(Game.Menu<EpisodeSelectionMenu3D>().menuPos.position.x, blips.Average(b => b.transform.position.x), 3);
+		Mesh page = GameObject.Find("3DMenuPage").GetComponent<MeshFilter>().sharedMesh;
 		game.Run("drag -300 0", "frames 60");
 		string screen = game.Screen();
 		Assert.Contains("3D galaxy \"3. Kinetics\"\n3D galaxy \"4. Dimensions\"", screen);
 		Assert.DoesNotContain("HelloWorld", screen);
-		GameObject[] blips = GameObject.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => g.name == "BlipIcon").ToArray();
+		blips = GameObject.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => g.name == "BlipIcon").ToArray();
 		Assert.Equal(1, blips.Count(b => b.renderer.material.GetColor("_Color").r == 1));
 		game.Run("tap BackButton(Clone)", "frames 150");
 		Assert.True(Game.Menu<Main3D>().enabled);
 		Assert.False(Game.Menu<EpisodeSelectionMenu3D>().enabled);
+		Assert.True(page == null);
 		Assert.True(Near(new Vector3(0, 0, -60), Camera.main.transform.position));
 		game.Run("tap EpisodesButton", "frames 100", "tap 3. Kinetics", "frames 100");
 		Assert.True(Game.Menu<LevelSelectionMenu3D>().enabled);
@@ -188,5 +198,9 @@ public class MenuTests {
 		Assert.Equal(Vector3.one * 1.25f, GameObject.Find("CreditsButtonMesh").transform.localScale);
 		game.Run("key joystick button 0", "frames 150");
 		Assert.True(Game.Menu<Credits3D>().enabled);
+		int clicks = AudioSource.Played.Count(s => s.StartsWith("menu_click"));
+		game.Run("key Escape", "frames 150");
+		Assert.Equal(clicks + 1, AudioSource.Played.Count(s => s.StartsWith("menu_click")));
+		Assert.True(Game.Menu<Main3D>().enabled);
 	}
 }

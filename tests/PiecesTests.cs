@@ -30,6 +30,8 @@ public class PiecesTests {
 		Vector3 before = At("MeteorVisual(Clone)");
 		game.Run("frames 10");
 		Assert.True(At("MeteorVisual(Clone)").x > before.x);
+		// The huge meteor, made first, flies at its own speed
+		Assert.Equal(10 * 0.02f * 20f, Vector3.Distance(before, At("MeteorVisual(Clone)")), 3);
 		game.Run("frames 600");
 		Assert.Empty(GameObject.FindObjectsOfType(typeof(MeteorVisual)));
 	}
@@ -69,6 +71,7 @@ public class PiecesTests {
 		Assert.Equal(start, trail.colorAnimation[0]);
 		game.Run("bounce Ground");
 		Assert.True(trail.colorAnimation[0].g < start.g);
+		Assert.Equal(start.r + (1 - start.r) / 4, trail.colorAnimation[0].r, 3);
 	}
 
 	[Fact]
@@ -97,6 +100,9 @@ public class PiecesTests {
 		Assert.Contains("DontGoThroughThings depricated!", Player.Errors);
 		game.Run("click PauseButton");
 		Assert.True(GameObject.Find("Cloud0").active);
+		cloud = At("DriftCloud");
+		game.Run("frames 20");
+		Assert.Equal(cloud, At("DriftCloud"));
 	}
 
 	[Fact]

@@ -192,7 +192,7 @@ public class Credits3D : MonoBehaviour {
 			FadeOut();
 		
 		
-		if(Input.GetKeyUp(KeyCode.Escape) && LevelList.isSonyXperia)
+		if(Input.GetKeyUp(KeyCode.Escape) && LevelList.isSonyXperia && !LCSceneBase.ReceiveInput)
 		{
 			GameController.PlayClick();
 			alpha = 1.0f;

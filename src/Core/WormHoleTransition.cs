@@ -228,7 +228,7 @@ public class WormHoleTransition : MonoBehaviour {
 			level.transform.localScale = Vector3.Lerp(levelOrigScale, levelStartScale, transitionSmooth += Time.deltaTime * scaleSpeed);
 			if(ball)
 			{
-				ball.transform.localScale = Vector3.Lerp(ballOrigScale, levelStartScale, transitionSmooth += Time.deltaTime * scaleSpeed);
+				ball.transform.localScale = Vector3.Lerp(ballOrigScale, levelStartScale, transitionSmooth);
 			}
 				
 		}
@@ -246,7 +246,7 @@ public class WormHoleTransition : MonoBehaviour {
 			level.transform.localScale =  Vector3.Lerp(levelStartScale, levelOrigScale, transitionSmooth += Time.deltaTime * scaleSpeed);
 			if(ball)
 			{
-				ball.transform.localScale = Vector3.Lerp(levelStartScale, ballOrigScale, transitionSmooth += Time.deltaTime * scaleSpeed);
+				ball.transform.localScale = Vector3.Lerp(levelStartScale, ballOrigScale, transitionSmooth);
 			}
 			
 		}	

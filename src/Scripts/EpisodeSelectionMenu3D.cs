@@ -374,8 +374,6 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
             // Select
             if (Input.GetKeyUp("joystick button 0")) // A
             {
-                GameController.PlayClick();
-
                 if (x_backButtonOpen)
                 {
                     ResetSelectedScale();
@@ -391,7 +389,6 @@ public class EpisodeSelectionMenu3D : LCSlidingMenuBase3D
             // Back
             if (Input.GetKeyUp("joystick button 3")) // Y
             {
-                GameController.PlayClick();
                 BackButtonPressed();
             }
             #endregion

@@ -329,8 +329,6 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 			
 			// Button a for hit
 			if (Input.GetKeyUp("joystick button 0")) {
-				GameController.PlayClick();
-				
 				if (x_backButtonOpen) {
 					ResetSelectedScale();
 					
@@ -349,7 +347,6 @@ public class LevelSelectionMenu3D : LCSlidingMenuBase3D {
 			
 			// Button back
 			if (Input.GetKeyUp("joystick button 3")) {
-				GameController.PlayClick();
 				BackButtonPressed();
 				
 			}

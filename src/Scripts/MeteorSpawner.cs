@@ -40,7 +40,7 @@ public class MeteorSpawner : MonoBehaviour
         CancelInvoke("SpawnMeteors");
         if (hugeMeteor)
         {
-            CreateMeteor(gameObject.transform.position, hugeSize);
+            CreateMeteor(gameObject.transform.position, hugeSize, hugeSpeed);
         }
 
         if (swarmMeteor)
@@ -48,17 +48,17 @@ public class MeteorSpawner : MonoBehaviour
             Vector3 pos = gameObject.transform.position + -gameObject.transform.forward * swarmSpred;
             for (int i = 0; i < swarmCount; i++)
             {
-                CreateMeteor(pos - new Vector3(Random.Range(-swarmSpred, swarmSpred), 0, Random.Range(-swarmSpred, swarmSpred)), Random.Range(swarmMeteorMinSize, swarmMeteorMaxSize));
+                CreateMeteor(pos - new Vector3(Random.Range(-swarmSpred, swarmSpred), 0, Random.Range(-swarmSpred, swarmSpred)), Random.Range(swarmMeteorMinSize, swarmMeteorMaxSize), Random.Range(swarmMinSpeed, swarmMaxSpeed));
             }
 
         }
     }
 
-    void CreateMeteor(Vector3 position, float scale)
+    void CreateMeteor(Vector3 position, float scale, float speed)
     {
         GameObject cloneMeteor = (GameObject)Instantiate(meteorVisual, position, Quaternion.identity);
         cloneMeteor.transform.parent = gameObject.transform;
         cloneMeteor.transform.localScale = new Vector3(scale, scale, scale);
-        cloneMeteor.GetComponent<MeteorVisual>().Initialize(gameObject.transform.forward, Random.Range(swarmMinSpeed, swarmMaxSpeed));
+        cloneMeteor.GetComponent<MeteorVisual>().Initialize(gameObject.transform.forward, speed);
     }
 }

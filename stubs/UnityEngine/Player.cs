@@ -162,6 +162,7 @@ namespace UnityEngine {
 
 		static void DestroyNow(Object obj) {
 			if (obj.destroyed) return;
+			if (!(obj is GameObject || obj is Component)) { obj.destroyed = true; return; }
 			GameObject go = obj as GameObject;
 			List<Component> parts = go != null
 				? go.transform.Subtree().SelectMany(t => t.gameObject.components).ToList()

@@ -499,15 +499,17 @@ public class LevelList : MonoBehaviour
 	
 	private IEnumerator HideConfirmationDialog()
 	{
-		if(unpauseAfterDialog)
+		//A pause still waiting for the camera to load is no longer wanted
+		pauseAfterCameraLoaded = false;
+		if(unpauseAfterDialog && Camera.main)
 		{
 			Camera.main.SendMessage("UnPause");
 		}
-		if(enableInputAfterDialog)
+		if(enableInputAfterDialog && Camera.main)
 		{
 			Camera.main.SendMessage("EnableInput");
 		}
-		else
+		else if(Camera.main)
 		{
 			Camera.main.SendMessage("DisableInput");
 		}

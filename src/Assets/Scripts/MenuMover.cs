@@ -139,7 +139,7 @@ public class MenuMover : MonoBehaviour {
 	{
 		if(bgLight)
 		{
-			if(bgLight.intensity < 1.0f)
+			if(bgLight.intensity < ligntIntensity)
 			{
 				bgLight.intensity += (Time.deltaTime * MainFadeSpeed);
 				bgLight.intensity = Mathf.Clamp(bgLight.intensity, 0, ligntIntensity);

@@ -141,4 +141,9 @@ public class MenuPage3D : MonoBehaviour {
 	
 	public void AnimateScroll(Vector3 centerPos){
 	}
+	
+	// The page plane's mesh instance does not go with the page by itself
+	void OnDestroy() {
+		Destroy(GetComponent<MeshFilter>().sharedMesh);
+	}
 }

@@ -187,6 +187,13 @@ public class Ball : MonoBehaviour
 	void OnDestroy()
 	{
 		GameController.LevelStart -= this.ResetInLevelStart;
+		if(audioSources != null)
+		{
+			foreach(GameObject source in audioSources)
+			{
+				Destroy(source);
+			}
+		}
 	}
 	#endregion
 
@@ -458,8 +465,7 @@ public class Ball : MonoBehaviour
 		TrailRenderer trail = this.gameObject.GetComponent<TrailRenderer>();
 		if(trail)
 		{
-			ballColor.a = 0.1f;
-			trail.material.SetColor("_TintColor", ballColor);
+			trail.material.SetColor("_TintColor", new Color(ballColor.r, ballColor.g, ballColor.b, 0.1f));
 		}
 			
 	}
@@ -679,7 +685,7 @@ public class Ball : MonoBehaviour
 				balls[i].checkBallPositionAgainstLevelShape();	
 			} else 
 			{
-				break; //assume that all available balls are next to each other and filled from 0
+				continue; //a deleted multiball leaves its slot empty while later slots still hold balls
 			}
 		}
 	}
@@ -693,7 +699,7 @@ public class Ball : MonoBehaviour
 				balls[i].collider.enabled=newValue;
 			} else 
 			{
-				break; //assume that all available balls are set next to each other on index 0 basis
+				continue; //a deleted multiball leaves its slot empty while later slots still hold balls
 			}
 		}	
 	}

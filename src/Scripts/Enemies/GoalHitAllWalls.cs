@@ -10,7 +10,7 @@ public class GoalHitAllWalls : BaseGoal {
 	public int hitBonus = 2;
 
 	void OnEnable() {
-		activeWalls = walls;
+		activeWalls = new List<GameObject>(walls);
 
 		foreach (GameObject go in activeWalls) {
 			if (go == null || !go.GetComponent<Wall>()) {

@@ -82,8 +82,8 @@ public class GoalHitAllWallsOrder : BaseGoal {
 				}
 			}
 
-			// Next wall
-			if (walls.Count > 0) {
+			// Next wall, once the hit one is done
+			if (walls.Count > 0 && !walls.Contains(wall.gameObject)) {
 				EnableWall(walls[0]);
 			}		
 		}

@@ -112,7 +112,7 @@ public class HUD : MonoBehaviour
 
         pixelTexture = new Texture2D(1, 1);
         pixelTexture.SetPixel(0, 0, Color.yellow);
-        bgTexture.Apply();
+        pixelTexture.Apply();
 
         bgRect = new Rect(0.0f, 0.075f * Screen.height, 0.1f * Screen.width, 0.8f * Screen.height);
 

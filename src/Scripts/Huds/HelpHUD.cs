@@ -149,10 +149,12 @@ public class HelpHUD : MonoBehaviour
     void ShowHelpHUDHandler()
     {
         this.visible = true;
+        CalcNextNodeValues();
     }
 
     void WormHoleDestroyedHandler()
     {
         visible = true;
+        CalcNextNodeValues();
     }
 }

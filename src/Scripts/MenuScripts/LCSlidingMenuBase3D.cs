@@ -230,7 +230,7 @@ public abstract class LCSlidingMenuBase3D : MonoBehaviour {
                 float iconWidth = blipObj.renderer.bounds.size.x;
                 float iconMargin = 0.1f;
                 float centerX = menuPos.position.x - (pageCount * iconWidth + (pageCount - 1) * iconMargin) / 2f;
-                float posX = centerX + i * iconWidth + (i - 1) * iconMargin + iconWidth / 2;
+                float posX = centerX + i * iconWidth + i * iconMargin + iconWidth / 2;
                 blipObj.transform.position = new Vector3(posX, menuPos.position.y - menuDepth, menuPos.position.z + blipIconHeight);
                 blipObj.transform.eulerAngles = new Vector3(270, 180, 0);
 
@@ -313,7 +313,7 @@ public abstract class LCSlidingMenuBase3D : MonoBehaviour {
             float iconWidth = blipObj.renderer.bounds.size.x;
             float iconMargin = 0.1f;
             float centerX = menuPos.position.x - (pageCount * iconWidth + (pageCount - 1) * iconMargin) / 2f;
-            float posX = centerX + i * iconWidth + (i - 1) * iconMargin + iconWidth / 2;
+            float posX = centerX + i * iconWidth + i * iconMargin + iconWidth / 2;
             blipObj.transform.position = new Vector3(posX, menuPos.position.y - menuDepth, menuPos.position.z + blipIconHeight);
             blipObj.transform.eulerAngles = new Vector3(270, 180, 0);
 

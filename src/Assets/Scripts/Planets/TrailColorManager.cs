@@ -60,7 +60,7 @@ public class TrailColorManager : MonoBehaviour
                 for (int i = 0; i < 4; i ++)
                 {
                     tColor = paColors[i];
-                    tColor = new Color(tColor.r + (1 - tColor.r / ((hitLimit * 0.5f) - 1)), tColor.g - tColor.g / ((hitLimit * 0.5f) - 1), tColor.b - tColor.b / ((hitLimit * 0.5f) - 1), tColor.a);
+                    tColor = new Color(tColor.r + (1 - tColor.r) / ((hitLimit * 0.5f) - 1), tColor.g - tColor.g / ((hitLimit * 0.5f) - 1), tColor.b - tColor.b / ((hitLimit * 0.5f) - 1), tColor.a);
                     paColors[i] = tColor;
                 }
                 pa.colorAnimation = paColors;

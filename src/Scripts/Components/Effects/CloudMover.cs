@@ -15,7 +15,7 @@ public class CloudMover : MonoBehaviour
 	
 	void Update () 
 	{
-		transform.localPosition = Vector3.Lerp(startPosition, targetPosition, moveSmooth += speed * Time.fixedDeltaTime);
+		transform.localPosition = Vector3.Lerp(startPosition, targetPosition, moveSmooth += speed * Time.deltaTime);
 		if(loop && moveSmooth >= 1.0f)
 		{
 			Reset();

@@ -58,6 +58,9 @@ public class Game {
 
 	public static T Menu<T>() where T : Component { return Camera.main.GetComponent<T>(); }
 
+	// How many menu clicks have played so far.
+	public static int Clicks() { return AudioSource.Played.Count(s => s.StartsWith("menu_click")); }
+
 	// From the main menu to level n of galaxy 1 (open by the saved data), through the wormhole; the wormhole gone.
 	public static Game InLevel(int level, string prefs, params string[] args) {
 		Game game = WithPrefs(prefs, args);

@@ -198,9 +198,9 @@ public class MenuTests {
 		Assert.Equal(Vector3.one * 1.25f, GameObject.Find("CreditsButtonMesh").transform.localScale);
 		game.Run("key joystick button 0", "frames 150");
 		Assert.True(Game.Menu<Credits3D>().enabled);
-		int clicks = AudioSource.Played.Count(s => s.StartsWith("menu_click"));
+		int clicks = Game.Clicks();
 		game.Run("key Escape", "frames 150");
-		Assert.Equal(clicks + 1, AudioSource.Played.Count(s => s.StartsWith("menu_click")));
+		Assert.Equal(clicks + 1, Game.Clicks());
 		Assert.True(Game.Menu<Main3D>().enabled);
 	}
 }

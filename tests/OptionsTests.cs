@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -25,16 +24,16 @@ public class OptionsTests {
 
 		game = Game.WithPrefs("eula=1\ne0l0=3\ne0l1=3\n", "--platform", "Android", "--device", "SonyEricssonR800i");
 		game.Run("frames 30", "key joystick button 0", "frames 150", "key RightArrow", "frames 40", "key LeftArrow", "frames 40");
-		int clicks = AudioSource.Played.Count(s => s.StartsWith("menu_click"));
+		int clicks = Game.Clicks();
 		game.Run("key joystick button 0", "frames 150");
-		Assert.Equal(clicks + 1, AudioSource.Played.Count(s => s.StartsWith("menu_click")));
+		Assert.Equal(clicks + 1, Game.Clicks());
 		Assert.True(Game.Menu<LevelSelectionMenu3D>().enabled);
 		Assert.Equal(0, GameController.GetLevelList().currentPath);
 		game.Run("key RightArrow", "key RightArrow", "key DownArrow", "key joystick button 0", "frames 300");
 		Assert.Null(GameObject.Find("Level"));
 		Assert.True(Game.Menu<LevelSelectionMenu3D>().enabled);
 		game.Run("key UpArrow", "key joystick button 0", "frames 300");
-		Assert.Equal(clicks + 2, AudioSource.Played.Count(s => s.StartsWith("menu_click")));
+		Assert.Equal(clicks + 2, Game.Clicks());
 		Assert.Equal(2, GameController.GetLevelList().currentLevel);
 		game.Run("key Return");
 		Assert.Equal(0, Time.timeScale);
